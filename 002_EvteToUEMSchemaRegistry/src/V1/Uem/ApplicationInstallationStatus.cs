@@ -1,0 +1,111 @@
+using System.CodeDom.Compiler;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using ProtoBuf;
+
+namespace EvteTo.UEM.SchemaRegistry.V1.Uem
+{
+	[GeneratedCode("EvteTo.UEM.CodeGen.AvroToCSharp.SourceGenerator", "1.0.8012.24")]
+	[Alias("uem.application_installation_status", SchemaUri = "avro://uem/application_installation_status")]
+	[ProtoContract(Name = "V1_Uem_ApplicationInstallationStatus")]
+	public sealed class ApplicationInstallationStatus
+	{
+		[Alias("status")]
+		[JsonProperty("status")]
+		[ProtoMember(1, Name = "status")]
+		public ApplicationInstallationStatus.StatusOptions Status { get; set; } = DefaultValue.For<ApplicationInstallationStatus.StatusOptions>();
+
+		[GeneratedCode("EvteTo.UEM.CodeGen.AvroToCSharp.SourceGenerator", "1.0.8012.24")]
+		[ProtoContract(Name = "V1_Uem_ApplicationInstallationStatus_StatusOptions")]
+		[JsonConverter(typeof(StringEnumConverter))]
+		public enum StatusOptions
+		{
+			// NEEDS_REDEMPTION
+			NEEDS_REDEMPTION,
+			// REDEEMING
+			REDEEMING,
+			// PROMPTING
+			PROMPTING,
+			// INSTALLING
+			INSTALLING,
+			// MANAGED
+			MANAGED,
+			// MDM_REMOVED
+			MDM_REMOVED,
+			// MANAGED_BUT_INSTALLED
+			MANAGED_BUT_INSTALLED,
+			// UNKNOWN
+			UNKNOWN,
+			// USER_INSTALLED_APP
+			USER_INSTALLED_APP,
+			// USER_REJECTED
+			USER_REJECTED,
+			// FAILED
+			FAILED,
+			// INSTALL_COMMAND_READY_FOR_DEVICE
+			INSTALL_COMMAND_READY_FOR_DEVICE,
+			// PENDING_REMOVAL
+			PENDING_REMOVAL,
+			// LICENSE_NOT_AVAILABLE
+			LICENSE_NOT_AVAILABLE,
+			// QUEUED
+			QUEUED,
+			// PROMPTING_FOR_LOGIN
+			PROMPTING_FOR_LOGIN,
+			// UPDATING
+			UPDATING,
+			// USER_INSTALLED
+			USER_INSTALLED,
+			// REJECTED
+			REJECTED,
+			// PENDING_RELEASE
+			PENDING_RELEASE,
+			// MANAGEMENT_REJECTED
+			MANAGEMENT_REJECTED,
+			// PROMPTING_FOR_MANAGEMENT
+			PROMPTING_FOR_MANAGEMENT,
+			// INSTALL_COMMAND_DISPATCHED
+			INSTALL_COMMAND_DISPATCHED,
+			// DOWNLOAD_IN_PROGRESS
+			DOWNLOAD_IN_PROGRESS,
+			// DOWNLOAD_FAILED
+			DOWNLOAD_FAILED,
+			// CRITERIA_MISSING
+			CRITERIA_MISSING,
+			// REMOVE_APP_COMMAND_IN_HELD_STATE
+			REMOVE_APP_COMMAND_IN_HELD_STATE,
+			// COMMAND_ACKNOWLEDGED
+			COMMAND_ACKNOWLEDGED,
+			// COMMAND_FAILED
+			COMMAND_FAILED,
+			// REMOVE_APPLICATION_FAILED
+			REMOVE_APPLICATION_FAILED,
+			// REQUEST_REJECTED
+			REQUEST_REJECTED,
+			// REQUEST_ERROR
+			REQUEST_ERROR,
+			// PENDING_APPROVAL
+			PENDING_APPROVAL,
+			// REQUEST_EXPIRED
+			REQUEST_EXPIRED,
+			// FINAL_DETECTION_FAILED
+			FINAL_DETECTION_FAILED,
+			// DEVICE_ELIGIBILITY_CHECK_FAILED
+			DEVICE_ELIGIBILITY_CHECK_FAILED,
+			// EXECUTION_FAILED
+			EXECUTION_FAILED,
+			// DEPENDENT_APP_VALIDATION_FAILED
+			DEPENDENT_APP_VALIDATION_FAILED,
+			// CHECKING_DEVICE_ELIGIBILITY
+			CHECKING_DEVICE_ELIGIBILITY,
+			// VALIDATING_DEPENDENT_APPS
+			VALIDATING_DEPENDENT_APPS,
+			// PENDING_REBOOT
+			PENDING_REBOOT,
+			// APP_INSTALL_DEFERRED
+			APP_INSTALL_DEFERRED,
+			// PARTIALLY_INSTALLED
+			PARTIALLY_INSTALLED
+		}
+	}
+}

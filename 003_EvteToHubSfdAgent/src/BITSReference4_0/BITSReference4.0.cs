@@ -1,0 +1,49 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace BITSReference4_0
+{
+    #region Interfaces and Structs
+
+    /// <summary>
+    /// Redeclares the inherited methods first so that SetRemoteName lands in the next vtable slot
+    /// after them.
+    /// </summary>
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("83E81B93-0873-474D-8A8C-F2018B1A939C"), TypeIdentifier]
+    public interface IBackgroundCopyFile2 : IBackgroundCopyFile
+    {
+        #region Inherited Interface Methods
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetRemoteName([MarshalAs(UnmanagedType.LPWStr), Out] out string pVal);
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetLocalName([MarshalAs(UnmanagedType.LPWStr), Out] out string pVal);
+
+        #endregion
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetRemoteName([MarshalAs(UnmanagedType.LPWStr), In] string Val);
+    }
+
+
+    /// <summary>
+    /// Only the members listed here are callable through this declaration, in this slot order.
+    /// </summary>
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier, Guid("EF7E0655-7888-4960-B0E5-730846E03492")]
+    public interface IBackgroundCopyFile4 : IBackgroundCopyFile3
+    {
+        #region Inherited Interface Methods
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void IsDownloadedFromPeer(out int pVal);
+
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetPeerDownloadStats(out ulong pFromOrigin, out ulong pFromPeers);
+
+        #endregion
+    }
+
+    #endregion
+    #region Enums
+
+    #endregion
+}
