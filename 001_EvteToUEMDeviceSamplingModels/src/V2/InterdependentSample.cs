@@ -31,7 +31,7 @@ public class InterdependentSample : InterrogatorTypedSample
         }
         foreach (var entry in Entries)
         {
-            stringBuilder.Append(entry.GetSampleValueToComputeHash(stringBuilder));
+            entry.GetSampleValueToComputeHash(stringBuilder);
         }
         return stringBuilder.ToString();
     }

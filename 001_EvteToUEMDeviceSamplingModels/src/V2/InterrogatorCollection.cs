@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using EvteTo.UEM.DeviceSampling.Models.V2.Resource;
 using EvteTo.UEM.DeviceSampling.Models.V2.Workflow;
@@ -293,13 +294,13 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2
         }
 
         /// <summary>
-        /// Yields one list per stored type. The cast yields null for a list that is not
-        /// List&lt;InterrogatorTypedSample&gt;, because List&lt;T&gt; is not covariant.
+        /// Yields one list per stored type, copied as InterrogatorTypedSample, because
+        /// List&lt;T&gt; is not covariant.
         /// </summary>
         public IEnumerator<IList<InterrogatorTypedSample>> GetEnumerator()
         {
             foreach (var collection in SampleCollections.Values)
-                yield return collection as IList<InterrogatorTypedSample>;
+                yield return collection.Cast<InterrogatorTypedSample>().ToList();
         }
 
         /// <summary>

@@ -36,8 +36,8 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2
                 // Rejects values outside the defined members of the enum, for example a number the
                 // device sent that has no matching member.
                 RuleFor(s => s.KeyProtectorType)
-                    .WithName(nameof(KeyProtectorType))
-                    .IsInEnum();
+                    .IsInEnum()
+                    .WithName(nameof(KeyProtectorType));
             }
 
             internal static Validator Instance { get; }

@@ -53,8 +53,8 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2
                 // Only Status is checked. Flags and the identifier strings are accepted as they
                 // are.
                 RuleFor(s => s.Status)
-                    .WithName(nameof(Status))
-                    .IsInEnum();
+                    .IsInEnum()
+                    .WithName(nameof(Status));
             }
 
             internal static Validator Instance { get; }

@@ -62,8 +62,8 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2
                 // Only State is range-checked. Kind is not validated, so an undefined MediaKind
                 // value still passes.
                 RuleFor(s => s.State)
-                    .WithName(nameof(State))
-                    .IsInEnum();
+                    .IsInEnum()
+                    .WithName(nameof(State));
             }
 
             internal static Validator Instance { get; }

@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Collections.Generic;
 using System.Text;
-using EvteTo.UEM.DeviceSampling.Common;
-using EvteTo.UEM.DeviceSampling.Interface.V2;
 using Newtonsoft.Json;
 
 namespace EvteTo.UEM.DeviceSampling.Models.V2
@@ -94,11 +92,11 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2
             }
             if (SignerCertificateList != null)
             {
-                foreach (var certificate in SignerCertificates)
+                foreach (var certificate in SignerCertificateList)
                 {
-                    stringBuilder.Append(certificate.ID);
-                    stringBuilder.Append(certificate.IsLoaded);
-                    stringBuilder.Append(certificate.Uuid);
+                    stringBuilder.Append(certificate.CommonName);
+                    stringBuilder.Append(certificate.Thumbprint);
+                    stringBuilder.Append(certificate.IsIdentity);
                 }
             }
 

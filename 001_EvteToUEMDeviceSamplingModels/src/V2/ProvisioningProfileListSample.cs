@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using EvteTo.UEM.DeviceSampling.Common;
-using EvteTo.UEM.DeviceSampling.Interface.V2;
 
 namespace EvteTo.UEM.DeviceSampling.Models.V2
 {

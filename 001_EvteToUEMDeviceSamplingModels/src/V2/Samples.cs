@@ -6,6 +6,7 @@ using System.Linq;
 using FluentValidation;
 using System.Runtime.Serialization;
 using EvteTo.UEM.DeviceSampling.Models.V2.Printers;
+using EpsonPrinter = EvteTo.UEM.DeviceSampling.Models.V2.Printers.EpsonPrinter;
 
 namespace EvteTo.UEM.DeviceSampling.Models.V2
 
@@ -1194,6 +1195,15 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2
             stringBuilder.Append(BootManagerSvn);
             return stringBuilder.ToString();
         }
+    }
+
+    /// <summary>
+    /// When an OS update was approved.
+    /// </summary>
+    [Serializable]
+    public class ApprovalDetails
+    {
+        public DateTime? ApprovedTime { get; set; }
     }
 
     

@@ -5,6 +5,7 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2
     using System.Runtime.Serialization;
 
     using EvteTo.UEM.DeviceSampling.Models.V2.Printers;
+    using ToshibaPrinter = EvteTo.UEM.DeviceSampling.Models.V2.Printers.ToshibaPrinter;
 
     /// <summary>
     /// The payload groups are serialized under DataContract names. Where a Name is given, that name

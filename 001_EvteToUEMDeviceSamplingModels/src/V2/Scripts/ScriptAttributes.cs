@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using FluentValidation;
-using EvteTo.UEM.Common.Enum;
 
 namespace EvteTo.UEM.DeviceSampling.Models.V2.Scripts
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 namespace EvteTo.UEM.DeviceSampling.Models.V2.Printers.DataMaxPrinter
 {
     using System.Runtime.Serialization;
-    using static EvteTo.UEM.DeviceSampling.Utils.DataContractExtension;
 
     /// <summary>
     /// Defines the <see cref="DataMaxCustomSettingPayload" />

@@ -1,7 +1,6 @@
 namespace EvteTo.UEM.DeviceSampling.Models.V2.Printers.ToshibaPrinter
 { 
     using System.Runtime.Serialization;
-    using static EvteTo.UEM.DeviceSampling.Utils.DataContractExtension;
 
     /// <summary>
     /// Defines the <see cref="ToshibaPowerPayload" />

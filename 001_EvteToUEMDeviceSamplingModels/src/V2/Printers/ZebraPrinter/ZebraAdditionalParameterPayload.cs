@@ -3,7 +3,6 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2.Printers.ZebraPrinter
     using Newtonsoft.Json;
     using Newtonsoft.Json.Converters;
     using System.Runtime.Serialization;
-    using static EvteTo.UEM.DeviceSampling.Utils.DataContractExtension;
 
     /// <summary>
     /// Defines the <see cref="ZebraAdditionalParameterPayload" />

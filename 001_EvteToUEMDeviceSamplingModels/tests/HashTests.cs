@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+using EvteTo.UEM.DeviceSampling.Models.Utilities;
+using EvteTo.UEM.DeviceSampling.Models.V2;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace EvteTo.UEM.DeviceSampling.Models.Tests
+{
+    public class HashTests
+    {
+        [Fact]
+        public void HashesTheSampleTextWithoutMetadata()
+        {
+            var sample = new MemorySample { TotalPhysicalMemory = 8, SampleTime = DateTime.UtcNow };
+            var same = new MemorySample { TotalPhysicalMemory = 8 };
+            var text = sample.GetSampleValueToComputeHash(new StringBuilder());
+
+            Assert.Equal(SHA256.HashData(Encoding.UTF8.GetBytes(text)), sample.GetComputedHash(SHA256.Create(), null));
+            Assert.Equal(sample.GetComputedHash(SHA256.Create(), null), same.GetComputedHash(SHA256.Create(), null));
+            Assert.NotEqual(sample.GetComputedHash(SHA256.Create(), null), new MemorySample { TotalPhysicalMemory = 9 }.GetComputedHash(SHA256.Create(), null));
+        }
+
+        [Fact]
+        public void HashesEachApplicationEntry()
+        {
+            var sample = new SelectiveApplicationListSample
+            {
+                AppGroupType = ApplicationGroupTypes.Whitelist,
+                ApplicationEntries = new() { new() { ApplicationIdentifier = "a", Version = "1" }, new() { ApplicationIdentifier = "b" } },
+            };
+            Dictionary<string, string> hashes = null;
+
+            var hash = sample.GetComputedHash(SHA256.Create(), null, ref hashes);
+
+            Assert.Equal(new[] { "a", "b" }, hashes.Keys);
+            Assert.NotEqual(hashes["a"], hashes["b"]);
+            sample.AppGroupType = ApplicationGroupTypes.Blacklist;
+            Assert.NotEqual(hash, sample.GetComputedHash(SHA256.Create(), null, ref hashes));
+        }
+
+        [Fact]
+        public void ProfileHashCoversSignerCertificateList()
+        {
+            var profile = new ProfileListSample { SignerCertificateList = new() { new() { Thumbprint = "AB12" } } };
+
+            Assert.Contains("AB12", profile.GetSampleValueToComputeHash(new StringBuilder()));
+        }
+
+        [Theory]
+        [InlineData("WindowsDesktop", "WINDOWS_DESKTOP")]
+        [InlineData("WINDOWS_DESKTOP", "WINDOWS_DESKTOP")]
+        [InlineData("apple ios", "APPLE_IOS")]
+        [InlineData("AppleOSX", "APPLE_OSX")]
+        public void NormalisesToUpperSnakeCase(string value, string expected)
+        {
+            Assert.Equal($"\"{expected}\"", JsonConvert.SerializeObject(value, new UpperSnakeCaseConverter()));
+            Assert.Equal(expected, JsonConvert.DeserializeObject<string>($"\"{value}\"", new UpperSnakeCaseConverter()));
+        }
+    }
+}
