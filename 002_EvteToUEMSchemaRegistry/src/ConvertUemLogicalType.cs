@@ -6,7 +6,8 @@ using System.Net;
 namespace EvteTo.UEM.SchemaRegistry
 {
 	/// <summary>
-	/// This class handles conversion of UemLogicalTypes to their respective type.
+	/// This class handles conversion of UemLogicalTypes to their respective type. A string that
+	/// doesn't convert (the default "" among them) reads as null, so the caller takes its default.
 	/// </summary>
 	[GeneratedCode("EvteTo.UEM.CodeGen.AvroToCSharp.SourceGenerator", "1.0.8012.24")]
 	static public class ConvertUemLogicalType
@@ -16,19 +17,19 @@ namespace EvteTo.UEM.SchemaRegistry
 			: 0);
 
 		internal static System.Net.IPAddress FromSerializedIpAddressV4(string? value) =>
-			ConvertFromClass(value, v => System.Net.IPAddress.Parse(v));
+			ConvertFromClass(value, v => System.Net.IPAddress.TryParse(v, out var address) ? address : null);
 
 		internal static DateTimeOffset? FromSerializedIso8601(string? value) =>
-			ConvertFromClass<string, DateTimeOffset?>(value, v => DateTimeOffset.Parse(v, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind));
+			ConvertFromClass<string, DateTimeOffset?>(value, v => DateTimeOffset.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var d) ? d : null);
 
 		internal static DateTimeOffset? FromSerializedUnixEpoch(long? value) =>
 			ConvertFromStruct<long, DateTimeOffset?>(value, v => DateTimeOffset.FromUnixTimeSeconds(v));
 
 		internal static System.Guid? FromSerializedUuid(string? value) =>
-			ConvertFromClass<string, Guid?>(value, v => Guid.Parse(v));
+			ConvertFromClass<string, Guid?>(value, v => Guid.TryParse(v, out var g) ? g : null);
 
 		internal static System.Version FromSerializedVersion(string? value) =>
-			ConvertFromClass(value, v => System.Version.Parse(v));
+			ConvertFromClass(value, v => System.Version.TryParse(v, out var version) ? version : null);
 
 		internal static bool? ToSerializedIntBoolean(int? value) => ConvertFromStruct<int, bool?>(value, v => v == 1);
 

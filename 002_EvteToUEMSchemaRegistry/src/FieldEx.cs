@@ -42,7 +42,7 @@ namespace EvteTo.UEM.SchemaRegistry
 				: JValue.CreateNull();
 
 			bool isAvroTypeValid = ValidatorFactory
-				.CreateValidator(@field.Schema)
+				.CreateValidator(@field.Schema, @field.DefaultValue)
 				.IsValid(token);
 
 			string uemLogicalTypeName = @field.GetUemLogicalType();

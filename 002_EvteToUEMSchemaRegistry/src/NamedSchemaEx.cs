@@ -36,12 +36,12 @@ namespace EvteTo.UEM.SchemaRegistry
 
 				case Avro.UnionSchema unionSchema:
 					// For unions, the first record branch wins; failing that, the item record of
-					// the first array branch. Otherwise the path stops at this field.
+					// the first array branch. Otherwise there is nothing to continue into.
 					var childRecord = unionSchema.Schemas.OfType<Avro.RecordSchema>().FirstOrDefault()
 						?? (unionSchema.Schemas.OfType<Avro.ArraySchema>().FirstOrDefault()?.ItemSchema as Avro.RecordSchema);
 					return childRecord != null
 						? GetFieldByAttributePath(childRecord, string.Join(".", parts.Skip(1)))
-						: field;
+						: null;
 
 				case Avro.ArraySchema arraySchema:
 					if (arraySchema.ItemSchema is Avro.RecordSchema itemSchema)
@@ -49,12 +49,11 @@ namespace EvteTo.UEM.SchemaRegistry
 						return GetFieldByAttributePath(itemSchema, string.Join(".", parts.Skip(1)));
 					}
 
-					return field;
+					return null;
 
 				default:
-					// Paths that continue into a non-record field return that field rather than
-					// null.
-					return field;
+					// A path that continues into a non-record field names no field.
+					return null;
 			}
 		}
 

@@ -81,4 +81,59 @@ namespace EvteTo.UEM.SchemaRegistry
         /// </summary>
         Func<byte[], Task<object>> GetDeserialize(string schemaName, TFormat format);
     }
+
+    /// <summary>
+    /// The registry over the schemas embedded in this library. A schema URI has the form
+    /// "avro://{namespace}/{name}" and an attribute path "{namespace}.{name}.{field}[.{sub}…]".
+    /// </summary>
+    public sealed class SchemaRegistry : ISchemaRegistry, ISchemaResolver
+    {
+        private readonly IGlobalSchemaIndex index = GlobalSchemaIndex.Instance;
+
+        public string GetSchema(string schemaUri) => ResolveNamedSchema(schemaUri).ToString();
+
+        public string[] ListSchemas(string ns = null) =>
+            index.ListSchemas(ns)
+                 .Select(name => string.Format(WellKnownConstants.UriFormat, WellKnownConstants.AvroUriScheme, name.Namespace, name.Name))
+                 .ToArray();
+
+        public RecordSchema ResolveSchema(string schemaUri) =>
+            ResolveNamedSchema(schemaUri) as RecordSchema
+            ?? throw new SchemaRegistryException($"Schema is not a record: {schemaUri}", ErrorCodes.SchemaResolutionError);
+
+        public Field ResolveAttribute(string attributePath) => ResolveAttributePath(attributePath).field;
+
+        public RecordSchema ResolveSchemaFromAttribute(string attributePath) => ResolveAttributePath(attributePath).record;
+
+        private NamedSchema ResolveNamedSchema(string schemaUri)
+        {
+            Ensure.That(schemaUri, nameof(schemaUri)).IsNotNullOrWhiteSpace();
+
+            if (!Uri.TryCreate(schemaUri, UriKind.Absolute, out var uri)
+                || uri.Scheme != WellKnownConstants.AvroUriScheme
+                || uri.Segments.Length != 2)
+            {
+                throw new SchemaRegistryException($"Invalid schema URI: {schemaUri}", ErrorCodes.SchemaResolutionError);
+            }
+
+            return index.GetSchema(uri.Host, uri.Segments[1]);
+        }
+
+        private (RecordSchema record, Field field) ResolveAttributePath(string attributePath)
+        {
+            Ensure.That(attributePath, nameof(attributePath)).IsNotNullOrWhiteSpace();
+
+            var parts = attributePath.Split('.', 3);
+            if (parts.Length < 3)
+            {
+                throw new SchemaRegistryException($"Invalid attribute path: {attributePath}", ErrorCodes.SchemaResolutionError);
+            }
+
+            var record = index.GetSchema(parts[0], parts[1]) as RecordSchema
+                ?? throw new SchemaRegistryException($"Schema is not a record: {parts[0]}.{parts[1]}", ErrorCodes.SchemaResolutionError);
+            var field = record.GetFieldByAttributePath(parts[2])
+                ?? throw new SchemaRegistryException($"Attribute not found: {attributePath}", ErrorCodes.SchemaResolutionError);
+            return (record, field);
+        }
+    }
 }

@@ -4,9 +4,29 @@ using EnsureThat;
 
 namespace EvteTo.UEM.SchemaRegistry
 {
+    /// <summary>
+    /// Numbering starts at 1, so zero never names a valid code.
+    /// </summary>
+    public enum ErrorCodes
+    {
+        Unknown = 1,
+        SchemaParsingError,
+        SchemaNotFound,
+        SchemaResolutionError
+    }
+
+	/// <summary>
+	/// Custom exceptin class for schema registry.
+	/// </summary>
 	[Serializable]
 	public class SchemaRegistryException : System.ApplicationException
 	{
+        public SchemaRegistryException()
+        {}
+
+        /// <summary>
+        /// The code is kept so callers can tell missing schemas from parse failures.
+        /// </summary>
 		public SchemaRegistryException(string message, ErrorCodes errorCode, Exception? innerException = null)
 			: base(message, innerException)
 		{
@@ -15,6 +35,14 @@ namespace EvteTo.UEM.SchemaRegistry
 
 			ErrorCode = errorCode;
 		}
+
+        /// <summary>
+        /// The type and schema arguments are ignored; the message and code come from the inner
+        /// exception.
+        /// </summary>
+        public SchemaRegistryException(Type type, string schema, Exception innerException)
+            : this(innerException.Message,ErrorCodes.SchemaParsingError, innerException)
+        {}
 
 		protected SchemaRegistryException(SerializationInfo info, StreamingContext context) : base(info, context)
 		{

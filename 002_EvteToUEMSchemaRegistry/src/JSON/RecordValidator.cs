@@ -44,7 +44,7 @@ namespace EvteTo.UEM.SchemaRegistry.JSON
                         */
                         var jTokenValue = jObject.GetValue(field.Name, System.StringComparison.InvariantCultureIgnoreCase) ?? JValue.CreateNull();
 
-                        return ValidatorFactory.CreateValidator(field.Schema).IsValid(jTokenValue);
+                        return ValidatorFactory.CreateValidator(field.Schema, field.DefaultValue).IsValid(jTokenValue);
                     });
             }
             // Arrays and scalars never match a record.

@@ -11,15 +11,12 @@ namespace EvteTo.UEM.SchemaRegistry.JSON
     /// </summary>
     internal sealed class UnionValidator : IAvroTypeValidator
     {
-        /// <summary>
-        /// Name of the schema property read as the union's default.
-        /// </summary>
-        private const string DefaultValuePropertyName = "default";
-        internal UnionValidator(UnionSchema schema)
+        internal UnionValidator(UnionSchema schema, JToken defaultValue = null)
         {
             Ensure.That(schema).IsNotNull();
 
             this.Schema = schema;
+            this.DefaultValue = defaultValue;
             // Union maps to Object in the type map.
             this.Type = TypeMaps.AvroToJsonTypeMap[this.Schema.Name];
             this.UnionSchemas = schema.Schemas;
@@ -30,6 +27,11 @@ namespace EvteTo.UEM.SchemaRegistry.JSON
         public Schema Schema { get; }
 
         private IList<Schema> UnionSchemas { get; }
+
+        /// <summary>
+        /// The default of the field that holds the union; Avro keeps it on the field.
+        /// </summary>
+        private JToken DefaultValue { get; }
 
         /// <summary>
         /// A null token is valid when the first schema of the union is null typed.
@@ -49,13 +51,8 @@ namespace EvteTo.UEM.SchemaRegistry.JSON
                 }
             }
 
-            // The default is read from the union schema itself; when blank, a JSON null is checked
-            // against the first schema instead.
-            var defaultValue = Schema.GetProperty(DefaultValuePropertyName);
-
-            var convertedToken1 = !string.IsNullOrWhiteSpace(defaultValue)
-                ? JToken.FromObject(defaultValue)
-                : JValue.CreateNull();
+            // Without a field default, a JSON null is checked against the first schema instead.
+            var convertedToken1 = this.DefaultValue ?? JValue.CreateNull();
 
 
             var valid1 = ValidatorFactory.CreateValidator(firstSchema)

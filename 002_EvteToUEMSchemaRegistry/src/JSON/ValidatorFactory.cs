@@ -1,4 +1,5 @@
 using Avro;
+using Newtonsoft.Json.Linq;
 using System;
 
 namespace EvteTo.UEM.SchemaRegistry.JSON
@@ -8,7 +9,10 @@ namespace EvteTo.UEM.SchemaRegistry.JSON
     /// </summary>
     internal static class ValidatorFactory
     {
-        public static IAvroTypeValidator CreateValidator(Schema schema)
+        /// <summary>
+        /// The default is the field's, which a union checks against its first schema.
+        /// </summary>
+        public static IAvroTypeValidator CreateValidator(Schema schema, JToken defaultValue = null)
         {
             switch (schema.Tag)
             {
@@ -26,7 +30,7 @@ namespace EvteTo.UEM.SchemaRegistry.JSON
                 case Schema.Type.Array:
                     return new ArrayValidator(schema as ArraySchema);
                 case Schema.Type.Union:
-                    return new UnionValidator(schema as UnionSchema);
+                    return new UnionValidator(schema as UnionSchema, defaultValue);
                 case Schema.Type.Enumeration:
                     return new EnumValidator(schema as EnumSchema);
                 case Schema.Type.Record:

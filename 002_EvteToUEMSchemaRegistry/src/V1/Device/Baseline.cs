@@ -9,7 +9,6 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using IO = Avro.IO;
-using EvteTo.UEM.Tenancy;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Device {
 /// <summary>
@@ -39,12 +38,12 @@ public sealed class Baseline {
     [ProtoMember(2, Name = "uuid")]
     public string @SerializedUuid { get; set; } = DefaultValue.For<string>();
     [Newtonsoft.Json.JsonIgnore]
-    public System.Guid @Uuid {
+    public global::System.Guid @Uuid {
       get {
             var v = ConvertUemLogicalType.FromSerializedUuid(@SerializedUuid);
             if (v == null)
             {
-                return DefaultValue.For<System.Guid>();
+                return DefaultValue.For<global::System.Guid>();
             }
             return v.GetValueOrDefault();
         }
@@ -98,12 +97,12 @@ public sealed class Baseline {
         [ProtoMember(1, Name = "policy_uuid")]
         public string @SerializedPolicyUuid { get; set; } = DefaultValue.For<string>();
         [Newtonsoft.Json.JsonIgnore]
-        public System.Guid @PolicyUuid {
+        public global::System.Guid @PolicyUuid {
           get {
                 var v = ConvertUemLogicalType.FromSerializedUuid(@SerializedPolicyUuid);
                 if (v == null)
                 {
-                    return DefaultValue.For<System.Guid>();
+                    return DefaultValue.For<global::System.Guid>();
                 }
                 return v.GetValueOrDefault();
             }

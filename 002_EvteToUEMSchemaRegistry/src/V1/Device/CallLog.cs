@@ -10,7 +10,6 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using IO = Avro.IO;
-using EvteTo.UEM.Tenancy;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Device {
 /// <summary>
@@ -77,12 +76,12 @@ public sealed class CallLog {
     [ProtoMember(11, Name = "call_started_at")]
     public string @SerializedCallStartedAt { get; set; } = DefaultValue.For<string>();
     [Newtonsoft.Json.JsonIgnore]
-    public System.DateTimeOffset @CallStartedAt {
+    public global::System.DateTimeOffset @CallStartedAt {
       get {
             var v = ConvertUemLogicalType.FromSerializedIso8601(@SerializedCallStartedAt);
             if (v == null)
             {
-                return DefaultValue.For<System.DateTimeOffset>();
+                return DefaultValue.For<global::System.DateTimeOffset>();
             }
             return v.GetValueOrDefault();
         }

@@ -1,11 +1,9 @@
 using Avro;
 using Avro.Specific;
-using Ensure.That;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.CodeDom.Compiler;
 using ProtoBuf;
-using EvteTo.UEM.CodeGen.AvroToCSharp;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Device
 {

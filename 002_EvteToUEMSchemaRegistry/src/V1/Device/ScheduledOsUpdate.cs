@@ -1,13 +1,11 @@
 using Avro;
 using Avro.Specific;
-using Ensure.That;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using ProtoBuf;
-using EvteTo.UEM.CodeGen.AvroToCSharp;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Device
 {
@@ -36,7 +34,7 @@ namespace EvteTo.UEM.SchemaRegistry.V1.Device
         [Alias("scheduled_os_update_results")]
         [ProtoMember(3, Name = "scheduled_os_update_results")]
         [JsonProperty("scheduled_os_update_results")]
-        public System.Collections.Generic.List<ScheduledOsUpdate.ScheduledOsUpdateReult> ScheduledOsUpdateResults { get; set; } = new global::System.Collections.Generic.List<ScheduledOsUpdate.ScheduledOsUpdateReult>();
+        public global::System.Collections.Generic.List<ScheduledOsUpdate.ScheduledOsUpdateReult> ScheduledOsUpdateResults { get; set; } = new global::System.Collections.Generic.List<ScheduledOsUpdate.ScheduledOsUpdateReult>();
         
         
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Immutable;
-using Ensure.That;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Device
 {

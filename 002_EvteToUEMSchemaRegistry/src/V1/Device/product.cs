@@ -1,12 +1,10 @@
 using Avro;
 using Avro.Specific;
-using Ensure.That;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
 using System.CodeDom.Compiler;
 using ProtoBuf;
-using EvteTo.UEM.CodeGen.AvroToCSharp;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Device
 {
@@ -19,18 +17,18 @@ namespace EvteTo.UEM.SchemaRegistry.V1.Device
     public sealed class Product
     {
         [JsonIgnore]
-        public global::System.Guid ProductUuid { get => ConvertUemLogicalType.FromSerializedUuid(SerializedProductUuid) ?? DefaultValue.For<global::System.Guid>(); set => SerializedProductUuid = ConvertUemLogicalType.ToSerializedUuid(value) ?? DefaultValue.For<System.String>(); }
+        public global::System.Guid ProductUuid { get => ConvertUemLogicalType.FromSerializedUuid(SerializedProductUuid) ?? DefaultValue.For<global::System.Guid>(); set => SerializedProductUuid = ConvertUemLogicalType.ToSerializedUuid(value) ?? DefaultValue.For<global::System.String>(); }
 
         [Alias("product_uuid")]
         [ProtoMember(1, Name = "product_uuid")]
         [JsonProperty("product_uuid")]
-        public string SerializedProductUuid { get; set; } = DefaultValue.For<System.String>();
+        public string SerializedProductUuid { get; set; } = DefaultValue.For<global::System.String>();
         
         
         [Alias("product_version")]
         [ProtoMember(2, Name = "product_version")]
         [JsonProperty("product_version")]
-        public int ProductVersion { get; set; } = DefaultValue.For<System.Int32>();
+        public int ProductVersion { get; set; } = DefaultValue.For<global::System.Int32>();
         
         
         [Alias("compliance_status")]
@@ -68,12 +66,12 @@ namespace EvteTo.UEM.SchemaRegistry.V1.Device
         public sealed class JobData
         {
             [JsonIgnore]
-            public global::System.Guid Uuid { get => ConvertUemLogicalType.FromSerializedUuid(SerializedUuid) ?? DefaultValue.For<global::System.Guid>(); set => SerializedUuid = ConvertUemLogicalType.ToSerializedUuid(value) ?? DefaultValue.For<System.String>(); }
+            public global::System.Guid Uuid { get => ConvertUemLogicalType.FromSerializedUuid(SerializedUuid) ?? DefaultValue.For<global::System.Guid>(); set => SerializedUuid = ConvertUemLogicalType.ToSerializedUuid(value) ?? DefaultValue.For<global::System.String>(); }
 
             [Alias("uuid")]
             [ProtoMember(1, Name = "uuid")]
             [JsonProperty("uuid")]
-            public string SerializedUuid { get; set; } = DefaultValue.For<System.String>();
+            public string SerializedUuid { get; set; } = DefaultValue.For<global::System.String>();
             
             
             [Alias("execution_logs")]
@@ -85,7 +83,7 @@ namespace EvteTo.UEM.SchemaRegistry.V1.Device
             [Alias("retry_count")]
             [ProtoMember(3, Name = "retry_count")]
             [JsonProperty("retry_count")]
-            public int RetryCount { get; set; } = DefaultValue.For<System.Int32>();
+            public int RetryCount { get; set; } = DefaultValue.For<global::System.Int32>();
             
             
             [Alias("updated_at")]

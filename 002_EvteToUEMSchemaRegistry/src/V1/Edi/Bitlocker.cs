@@ -9,7 +9,6 @@ namespace EvteTo.UEM.SchemaRegistry.V1.Edi
     using global::System.Threading;
     using global::System.Threading.Tasks;
     using global::Newtonsoft.Json;
-    using EvteTo.UEM.CodeGen.Runtime;
 
     /// <summary>
     /// Information about the device's BitLocker configuration.

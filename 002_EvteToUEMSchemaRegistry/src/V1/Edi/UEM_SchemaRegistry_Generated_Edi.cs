@@ -2,18 +2,18 @@
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Edi
 {
-    using System;
-    using System.CodeDom.Compiler;
-    using System.Collections.Immutable;
-    using System.ComponentModel;
-    using System.IO;
-    using System.Net;
+    using global::System;
+    using global::System.CodeDom.Compiler;
+    using global::System.Collections.Immutable;
+    using global::System.ComponentModel;
+    using global::System.IO;
+    using global::System.Net;
     using global::Avro;
     using global::Avro.Generic;
     using global::Avro.Specific;
     using global::Newtonsoft.Json;
     using global::ProtoBuf;
-    using static System.String;
+    using static global::System.String;
 
     ///     <summary>Logical drives contained in a computer system</summary>
     [Alias("edi.logical_drives", SchemaUri="avro://edi/logical_drives")]

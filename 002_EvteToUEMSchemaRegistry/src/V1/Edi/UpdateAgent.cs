@@ -9,7 +9,6 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using IO = Avro.IO;
-using EvteTo.UEM.Tenancy;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Edi {
 /// <summary>

@@ -3,7 +3,6 @@
 using System.ComponentModel;
 using Newtonsoft.Json;
 using ProtoBuf;
-using EvteTo.UEM.CodeGen.AvroToCSharp;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Uem {
     /// <summary>

@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using ProtoBuf;
-using EvteTo.UEM.CodeGen.AvroToCSharp;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Uem {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using ProtoBuf;
-using EvteTo.UEM.CodeGen.AvroToCSharp;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Uem {
     /// <summary>

@@ -5,7 +5,6 @@ namespace EvteTo.UEM.SchemaRegistry.V1.Uem
     using System;
     using System.Collections.Generic;
     using System.Collections.Immutable;
-    using Ensure.That;
     using Newtonsoft.Json;
     using ProtoBuf;
     

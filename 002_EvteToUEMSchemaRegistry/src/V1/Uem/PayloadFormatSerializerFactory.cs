@@ -12,7 +12,7 @@ using Newtonsoft.Json.Serialization;
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Uem
 {
-	internal sealed class PayloadFormatSerializerFactory : ISerializerFactory<EventProtocol.SupportedPayloadFormat>
+	public sealed class PayloadFormatSerializerFactory : ISerializerFactory<EventProtocol.SupportedPayloadFormat>
 	{
 		/// <summary>
 		/// Snake-case names, enums as strings and omitted nulls; this one settings object is used

@@ -2,7 +2,6 @@
 
 namespace EvteTo.UEM.SchemaRegistry.V1.Uem {
 	using global::System;
-	using EvteTo.UEM.CodeGen;
 	using global::System.Collections.Generic;
 	using Newtonsoft.Json;
 	

@@ -4,7 +4,6 @@ namespace EvteTo.UEM.SchemaRegistry.V1.Uem {
 	using System.Collections.Immutable;
 	using System.Linq;
 	using global::System;
-	using EvteTo.UEM.CodeGen;
 	using global::System.Collections.Generic;
 	using Newtonsoft.Json;
 	
