@@ -11,7 +11,6 @@ using EvteTo.Hub.SfdAgent.Diagnostics;
 using EvteTo.Hub.SfdAgent.Common;
 using Microsoft.Win32.SafeHandles;
 using Task = System.Threading.Tasks.Task;
-using EvteTo.Hub.SfdAgent.Logging;
 
 namespace EvteTo.Hub.SfdAgent.Deployment
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
-using EvteTo.Hub.ClientPlatform.Api.PackageBase;
 using EvteTo.Hub.ClientPlatform.CommonUtilities;
 using EvteTo.Hub.HubApi.Apps;
 using EvteTo.Hub.SfdAgent.Common;

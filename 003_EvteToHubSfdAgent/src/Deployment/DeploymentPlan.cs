@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using EvteTo.Hub.SfdAgent.Assets;
 using EvteTo.Hub.SfdAgent.Common;
-using EvteTo.Hub.SfdAgent.Config;
-using EvteTo.Hub.SfdAgent.Deployment.Framework;
 using EvteTo.Hub.SfdAgent.Diagnostics;
-using EvteTo.Hub.SfdAgent.Logging;
 using EvteTo.Hub.SfdAgent.Schemas;
 
 namespace EvteTo.Hub.SfdAgent.Deployment

@@ -17,8 +17,6 @@ namespace EvteTo.Hub.SfdAgent.Deployment
     using SfdAgent.Security;
     using SfdAgent.WS1;
     using EvteTo.Hub.ClientPlatform.Api;
-    using EvteTo.Hub.SfdAgent.Content;
-    using EvteTo.Hub.SfdAgent.Deployment.Exceptions;
 
     public class DeploymentUtils : IDeploymentUtils
     {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Security.Principal;
 using System.Threading.Tasks;
-using EvteTo.Hub.ClientPlatform.Api.Windows.Installers.Interfaces;
 
 namespace EvteTo.Hub.SfdAgent.Deployment
 {

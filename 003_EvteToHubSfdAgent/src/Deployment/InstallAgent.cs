@@ -11,7 +11,6 @@ using EvteTo.Hub.SfdAgent.Configuration;
 using EvteTo.Hub.SfdAgent.Diagnostics;
 using EvteTo.Hub.SfdAgent.Tasks;
 using EvteTo.Hub.SfdAgent.Utils;
-using EvteTo.Hub.SfdAgent.Windows;
 
 namespace EvteTo.Hub.SfdAgent.Deployment
 {

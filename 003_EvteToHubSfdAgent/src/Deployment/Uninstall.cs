@@ -7,7 +7,6 @@ namespace EvteTo.Hub.SfdAgent.Deployment
     using Microsoft.Win32.TaskScheduler;
 
     using EvteTo.Hub.SfdAgent.Common;
-    using EvteTo.Hub.SfdAgent.Contract;
 
     public class Uninstall
     {

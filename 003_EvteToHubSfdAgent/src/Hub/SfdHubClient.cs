@@ -10,7 +10,6 @@ using EvteTo.Hub.ClientPlatform.CommonUtilities;
 using EvteTo.Hub.SfdAgent.Common;
 using EvteTo.Hub.SfdAgent.Configuration;
 using EvteTo.Hub.SfdAgent.Diagnostics;
-using EvteTo.Hub.SfdAgent.Windows;
 using static EvteTo.Hub.SfdAgent.Diagnostics.Logger;
 using ClientSettings = EvteTo.Hub.ClientPlatform.Api.ClientSettings;
 using ClientSettingsResponse = EvteTo.Hub.ClientPlatform.Api.ClientSettingsResponse;

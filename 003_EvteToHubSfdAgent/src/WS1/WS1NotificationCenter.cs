@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using EvteTo.Hub.ClientPlatform.Api;
-using EvteTo.Hub.ClientPlatform.Api.Extensions;
 using EvteTo.Hub.ClientPlatform.Client;
 using EvteTo.Hub.ClientPlatform.Client.Core;
 using EvteTo.Hub.HubApi.Apps;
@@ -13,9 +12,7 @@ using EvteTo.Hub.SfdAgent.Deployment;
 using EvteTo.Hub.SfdAgent.Deployment.ExecutionPlan;
 using EvteTo.Hub.SfdAgent.Diagnostics;
 using EvteTo.Hub.SfdAgent.Hub;
-using EvteTo.Hub.SfdAgent.IO;
 using EvteTo.Hub.SfdAgent.Schemas;
-using EvteTo.Hub.SfdAgent.Utilities;
 
 namespace EvteTo.Hub.SfdAgent.WS1
 {

@@ -11,7 +11,6 @@ using EvteTo.Hub.SfdAgent.Common;
 using EvteTo.Hub.SfdAgent.Configuration;
 using EvteTo.Hub.SfdAgent.Converters;
 using EvteTo.Hub.SfdAgent.Diagnostics;
-using EvteTo.Hub.SfdAgent.Exceptions;
 using EvteTo.Hub.SfdAgent.Extensions;
 using EvteTo.Hub.SfdAgent.Interop.Windows;
 using EvteTo.Hub.SfdAgent.Schemas;

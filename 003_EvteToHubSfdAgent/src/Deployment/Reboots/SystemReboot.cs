@@ -6,7 +6,6 @@ using EvteTo.Hub.SfdAgent.Common;
 using EvteTo.Hub.SfdAgent.Configuration;
 using EvteTo.Hub.SfdAgent.Diagnostics;
 using EvteTo.Hub.SfdAgent.Extensions;
-using EvteTo.Hub.SfdAgent.Interface.COM;
 
 namespace EvteTo.Hub.SfdAgent.Deployment.Reboots
 {
