@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using BITSReference1_5;
 
 namespace BITSReference4_0
 {
@@ -40,6 +41,14 @@ namespace BITSReference4_0
         void GetPeerDownloadStats(out ulong pFromOrigin, out ulong pFromPeers);
 
         #endregion
+    }
+
+    /// <summary>
+    /// Declared for the inheritance chain of IBackgroundCopyFile4; no member of it is called.
+    /// </summary>
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier, Guid("659CDEAA-489E-11D9-A9CD-000D56965251")]
+    public interface IBackgroundCopyFile3 : IBackgroundCopyFile2
+    {
     }
 
     #endregion

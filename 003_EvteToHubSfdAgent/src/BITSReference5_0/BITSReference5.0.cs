@@ -1,20 +1,31 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using BITSReference1_5;
 
 namespace BITSReference5_0
 {
     #region Interfaces and Structs
 
     /// <summary>
-    /// Shares its interface id with the 4.0 declaration but lists only SetRemoteName, relying on
-    /// the base interface for the earlier slots.
+    /// IBackgroundCopyJob2 to 4 are declared for the inheritance chain of IBackgroundCopyJob5; no
+    /// member of them is called.
     /// </summary>
-    [ComImport, Guid("83E81B93-0873-474D-8A8C-F2018B1A939C"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-    public interface IBackgroundCopyFile2 : IBackgroundCopyFile
+    [ComImport, Guid("54B50739-686F-45EB-9DFF-D6A9A0FAA9AF"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IBackgroundCopyJob2 : IBackgroundCopyJob
     {
-        [MethodImpl(MethodImplOptions.InternalCall)]
-        void SetRemoteName([MarshalAs(UnmanagedType.LPWStr), In] string Val);
+    }
+
+
+    [ComImport, Guid("443C8934-90FF-48ED-BCDE-26F5C7450042"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IBackgroundCopyJob3 : IBackgroundCopyJob2
+    {
+    }
+
+
+    [ComImport, Guid("659CDEAE-489E-11D9-A9CD-000D56965251"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IBackgroundCopyJob4 : IBackgroundCopyJob3
+    {
     }
 
 
@@ -43,16 +54,6 @@ namespace BITSReference5_0
     {
         BG_AUTH_TARGET_SERVER = 1,
         BG_AUTH_TARGET_PROXY = 2
-    }
-
-
-    [TypeIdentifier("D548BC1B-6C12-432E-B176-A96E10681A31", "BITSReference5_0.BG_JOB_PRIORITY")]
-    public enum BG_JOB_PRIORITY
-    {
-        BG_JOB_PRIORITY_FOREGROUND = 0,
-        BG_JOB_PRIORITY_HIGH = 1,
-        BG_JOB_PRIORITY_NORMAL = 2,
-        BG_JOB_PRIORITY_LOW = 3
     }
 
 

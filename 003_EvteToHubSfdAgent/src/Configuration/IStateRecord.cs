@@ -48,5 +48,20 @@ namespace EvteTo.Hub.SfdAgent.Configuration
         bool DeleteRecord(string name);
 
         IEnumerable<Tuple<string, object>> GetValues();
+
+        /// <summary>
+        /// Values of an app's record that the code reads by their names.
+        /// </summary>
+        uint InstallCount { get; }
+
+        uint AppInstallCount { get; }
+
+        uint AppUninstallCount { get; }
+
+        bool IsInstalled { get; }
+
+        long LastOperationTime { get; }
+
+        string Version { get; }
     }
 }

@@ -160,6 +160,18 @@ namespace EvteTo.Hub.SfdAgent.Configuration
             return key.GetValueNames().Select(name => Tuple.Create(name, key.GetValue(name))).ToList();
         }
 
+        public uint InstallCount => GetValue<uint>(nameof(InstallCount));
+
+        public uint AppInstallCount => GetValue<uint>(nameof(AppInstallCount));
+
+        public uint AppUninstallCount => GetValue<uint>(nameof(AppUninstallCount));
+
+        public bool IsInstalled => GetValue<bool>(nameof(IsInstalled));
+
+        public long LastOperationTime => GetValue<long>(nameof(LastOperationTime));
+
+        public string Version => GetValue<string>(nameof(Version));
+
         public IEnumerator<IStateRecord> GetEnumerator() => GetRecords(IsReadOnly).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -242,6 +254,18 @@ namespace EvteTo.Hub.SfdAgent.Configuration
         public bool DeleteRecord(string name) => records.Remove(StateRecord.KeyName(name));
 
         public IEnumerable<Tuple<string, object>> GetValues() => values.Select(v => Tuple.Create(v.Key, v.Value)).ToList();
+
+        public uint InstallCount => GetValue<uint>(nameof(InstallCount));
+
+        public uint AppInstallCount => GetValue<uint>(nameof(AppInstallCount));
+
+        public uint AppUninstallCount => GetValue<uint>(nameof(AppUninstallCount));
+
+        public bool IsInstalled => GetValue<bool>(nameof(IsInstalled));
+
+        public long LastOperationTime => GetValue<long>(nameof(LastOperationTime));
+
+        public string Version => GetValue<string>(nameof(Version));
 
         public IEnumerator<IStateRecord> GetEnumerator() => GetRecords().GetEnumerator();
 

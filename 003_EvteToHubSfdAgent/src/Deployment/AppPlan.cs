@@ -380,7 +380,7 @@ public abstract class AppPlan : ExecutionPlan
    /// child's outcome is recorded in its parent's dependency state, and the parent is evaluated
    /// again. Only the root state ends the whole plan, through Abort or Complete.
    /// </summary>
-   protected async Task CompleteStateAsync(Guid stateId, bool value, string reason)
+   protected async Task CompleteStateAsync(Guid stateId, bool success, string reason = null)
    {
       if (!stateContexts.TryGetValue(stateId, out var state))
       {
@@ -415,10 +415,10 @@ public abstract class AppPlan : ExecutionPlan
          parentState.SetState(
                stateId,
                DeploymentState.DependencyDeployment,
-               value ? State.Done : State.Aborted,
+               success ? State.Done : State.Aborted,
                true);
 
-         if (!value)
+         if (!success)
          {
             RaiseError(state.DeploymentId, true, reason);
          }
@@ -427,7 +427,7 @@ public abstract class AppPlan : ExecutionPlan
 
          await EvaluateStateAsync(state.ParentStateId).SuppressContextFlow();
       }
-      else if (!value)
+      else if (!success)
       {
          RaiseError(state.DeploymentId, false, reason);
          Abort();

@@ -50,7 +50,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// </summary>
         /// <param name="cancellationToken"></param>
         /// <returns></returns>
-        public override async Task<(uint returnCode, uint reboot, bool success)> ExecuteAsync(CancellationToken cancellationToken)
+        public override async Task<(uint, uint, bool)> ExecuteAsync(CancellationToken cancellationToken)
         {
             // Yielding first hands the caller a pending task before any of the cache work below
             // runs.

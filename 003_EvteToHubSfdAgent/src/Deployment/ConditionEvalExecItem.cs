@@ -80,7 +80,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// </summary>
         /// <param name="cancellationToken"></param>
         /// <returns></returns>
-        public override async Task<(uint returnCode, uint reboot, bool success)> ExecuteAsync(CancellationToken cancellationToken)
+        public override async Task<(uint, uint, bool)> ExecuteAsync(CancellationToken cancellationToken)
         {
             try
             {
@@ -220,7 +220,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 }
                 string path;
                 // Only the rules are used here; the path output is discarded.
-                if (!deploymentManifest.GetMethod(DeploymentManifestMethodID.PowerShell, out path, out _rules))
+                if (!deploymentManifest.GetMethod(DeploymentManifestMethodID.PowerShell, out path, out var detectionMethod) || !detectionMethod.TryGetValue("Rules", out _rules))
                 {
                     Logger.TraceSource.Error($"GetMethod failed - {ExecutionRecord.ManifestId}");
                     return false;
@@ -228,8 +228,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             }
             else if (ExecutionRecord.Argument == (uint)EvaluationType.sfdEvaluationTypeDependency)
             {
-                DeploymentManifestDependency dependency;
-                if (deploymentManifest.GetDependencyInfo(ExecutionRecord.GetDependencyIndex(), out dependency))
+                DeploymentManifestDependency dependency = null;
+                if (deploymentManifest.GetDependencyInfo(ExecutionRecord.GetDependencyIndex(), ref dependency))
                 {
                     _rules = dependency.Condition;
                 }

@@ -62,7 +62,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// Executes this instance.
         /// </summary>
         /// <returns></returns>
-        public override async Task<(uint resultStatus, uint executionStatus, bool isInstalled)> ExecuteAsync(CancellationToken cancellationToken)
+        public override async Task<(uint, uint, bool)> ExecuteAsync(CancellationToken cancellationToken)
         {
             try
             {

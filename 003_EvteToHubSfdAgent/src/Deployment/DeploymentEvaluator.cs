@@ -21,7 +21,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             _dmId = dmId;
         }
 
-        public async Task<(uint stateCode, uint rebootCode, bool reevaluate)> EvaluateAsync(CancellationToken cancellationToken)
+        public async Task<(uint stateCode, uint rebootCode, bool success)> EvaluateAsync(CancellationToken cancellationToken)
         {
             // A manifest missing from the cache yields a failure state code, zero reboot code and
             // no reevaluation, without running any execution.

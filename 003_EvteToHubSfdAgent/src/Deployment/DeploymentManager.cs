@@ -1297,7 +1297,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
                 if (GetEventSink(out IDeploymentManagerEvents events))
                 {
-                    _ = await events.OnEventAsync(context, ExecutionPlanEventId.DeploymentSyncContext, dmId, stateCode).SuppressContextFlow();
+                    await events.OnEventAsync(context, ExecutionPlanEventId.DeploymentSyncContext, dmId, stateCode).SuppressContextFlow();
                 }
             }
             catch (Exception ex)
@@ -1482,7 +1482,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
                 if (GetEventSink(out IDeploymentManagerEvents events))
                 {
-                    _ = await events.OnEventAsync(context, ExecutionPlanEventId.DeploymentStopExecution, context.ManifestId, context.State).SuppressContextFlow();
+                    await events.OnEventAsync(context, ExecutionPlanEventId.DeploymentStopExecution, context.ManifestId, context.State).SuppressContextFlow();
                 }
 
                 if (executionPlan.GetState() == ExecutionPlanState.Suspended)
@@ -1652,7 +1652,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
                 if (GetEventSink(out IDeploymentManagerEvents events))
                 {
-                    _ = await events.OnEventAsync(context, ExecutionPlanEventId.DeploymentAfterExecution, dmId, stateCode).SuppressContextFlow();
+                    await events.OnEventAsync(context, ExecutionPlanEventId.DeploymentAfterExecution, dmId, stateCode).SuppressContextFlow();
                 }
 
                 await OnExecutionRollbackFinalAsync(executionPlan, context, ExecutionPlanEventId.DeploymentAfterExecution, dmId, stateCode).SuppressContextFlow();
@@ -1686,7 +1686,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
                 if (GetEventSink(out IDeploymentManagerEvents events))
                 {
-                    _ = await events.OnEventAsync(context, ExecutionPlanEventId.DeploymentFinalState, dmId, stateCode).SuppressContextFlow();
+                    await events.OnEventAsync(context, ExecutionPlanEventId.DeploymentFinalState, dmId, stateCode).SuppressContextFlow();
                 }
 
                 await OnExecutionRollbackFinalAsync(executionPlan, context, ExecutionPlanEventId.DeploymentFinalState, dmId, stateCode).SuppressContextFlow();

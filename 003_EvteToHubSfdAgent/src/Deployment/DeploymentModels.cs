@@ -21,6 +21,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
     [Flags]
     public enum ExecutionFlags
     {
+        None = 0,
         ForceReboot = 0x01,
         CheckExitCode = 0x02,
         PerformReboot = 0x04,
@@ -189,7 +190,10 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// </summary>
         bool GetDeploymentUser(bool isDependency, out SecurityIdentifier sid);
 
-        void Suspend();
+        /// <summary>
+        /// True when the plan was running.
+        /// </summary>
+        bool Suspend();
 
         void Abort();
 

@@ -94,7 +94,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            return dm.GetContentManifestId(ref cmId);
+            return dm.GetContentManifestId(out cmId);
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 // exists, in braced upper-case form.
                 Guid upgradeCode = Guid.Empty;
 
-                if (!deploymentManifest.GetUpgradeCode(ref upgradeCode))
+                if (!deploymentManifest.GetUpgradeCode(out upgradeCode))
                     Diagnostics.Logger.TraceSource.Warning($"{cmId} GetUpgradeCode -- no upgrade code specified.");
 
                 if (!record.SetValue("UpgradeCode", upgradeCode.ToString("B").ToUpper()))

@@ -243,7 +243,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     var deadline = DateTime.UtcNow.AddHours(deadlineHours);
                     // The returned value is discarded, so this branch returns 0 whatever
                     // AppRequireReboot reports.
-                    _ = this.reboot.AppRequireReboot(value: (appId, appName, installStatus), flags: RebootFlags.None, timeoutSeconds: timeout, deadline: deadline);
+                    _ = this.reboot.AppRequireReboot(rebootRequiredApp: (appId, appName, installStatus), flags: RebootFlags.None, timeout: timeout, deadline: deadline);
                     return 0;
                 }
                 else if (string.Equals(rebootType, "cancel"))
@@ -255,7 +255,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     }
 
                     // Cancellation always uses a zero timeout, ignoring the timeout argument.
-                    this.reboot.CancelAppReboot((appId, appName, installStatus), timeout: 0);
+                    this.reboot.CancelAppReboot((appId, appName, installStatus), reasonCode: 0);
                     return 0;
                 }
                 else if (string.Equals(rebootType, "complete"))
@@ -322,7 +322,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             {
                 // autoCreate means a missing store is created empty, so a fresh machine prints
                 // "None" rather than failing.
-                if (!this.stateStore.OpenStore("AppManifests", autoCreate: true, out var appStateStore))
+                if (!this.stateStore.OpenStore("AppManifests", readOnly: true, create: true, out var appStateStore))
                 {
                     this.logger.LogError("GetAppRecordStore() failed");
                     Console.WriteLine("GetAppRecordStore() failed");
@@ -369,7 +369,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             try
             {
                 // As with the app store, a missing content store is created and listed as empty.
-                if (!this.stateStore.OpenStore("ContentManifests", autoCreate: true, out var contentStateStore))
+                if (!this.stateStore.OpenStore("ContentManifests", readOnly: true, create: true, out var contentStateStore))
                 {
                     this.logger.LogError("GetStateStore(CONTENT_MANIFEST_STORE) failed.");
                     Console.WriteLine("GetStateStore(CONTENT_MANIFEST_STORE) failed.");

@@ -47,7 +47,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         private bool IsDependency => !ExecutionRecord.RootManifestId.IsEmpty() &&
                                      ExecutionRecord.ManifestId != ExecutionRecord.RootManifestId;
 
-        public override async Task<(uint Result, uint Status, bool Success)> ExecuteAsync(
+        public override async Task<(uint, uint, bool)> ExecuteAsync(
             CancellationToken cancellationToken)
         {
             try

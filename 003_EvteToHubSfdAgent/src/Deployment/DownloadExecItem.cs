@@ -40,7 +40,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
                 // A deployment with no content manifest counts as success with nothing downloaded,
                 // so the plan carries on instead of failing.
-                if (!deploymentManifest.GetContentManifestId(ref contentManifestId))
+                if (!deploymentManifest.GetContentManifestId(out contentManifestId))
                 {
                     ExecutionLogger?.Log(LogLevel.Info, "Warning: No content manifest associated with deployment manifest.");
                     return (ResultCodes.S_OK, 0, true);

@@ -31,7 +31,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             this.windowsIdentity = windowsIdentity;
         }
 
-        public async Task<(uint commandStatus, uint status)> RunAsync(PluginFlags flags, IDictionary<string, object> properties, IServiceProvider serviceProvider, CancellationToken cancellationToken)
+        public async Task<(uint, uint)> RunAsync(PluginFlags flags, IDictionary<string, object> properties, IServiceProvider serviceProvider, CancellationToken cancellationToken)
         {
 
             // 0x80004002 is E_NOINTERFACE. 0x80004005 below is E_FAIL. Both return a zero status.

@@ -8,8 +8,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// The caller attributes are filled in by the compiler, so callers pass only level and
         /// message.
         /// </summary>
-        void Log(int level,
-                 string message,
+        void Log(int StatusCode,
+                 string Message,
                  [CallerFilePath] string source = "",
                  [CallerMemberName] string method = "",
                  [CallerLineNumber] int lineNumber = 0);

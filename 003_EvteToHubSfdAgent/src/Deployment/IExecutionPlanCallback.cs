@@ -60,7 +60,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// bytesTotal can be smaller than bytesTransferred's final value only if the source
         /// changes; consumers should clamp any percentage to 0 to 100.
         /// </summary>
-        void OnDownloadProgress(IExecutionPlan executionPlan, Guid contentId, long bytesTransferred, long bytesTotal, Hub.HubApi.Apps.SourceType sourceType, string sourceUrl);
+        void OnDownloadProgress(IExecutionPlan executionPlan, Guid contentId, long bytesTransferred, long bytesTotal, global::EvteTo.Hub.HubApi.Apps.SourceType sourceType, string sourceUrl);
         bool OnQueryIsInstalled(IExecutionPlan executionPlan, Guid dmId);
         bool OnQueryDependencyIsInstalled(IExecutionPlan executionPlan, Guid dmId);
         DateTime OnQueryLastDetectionTime(IExecutionPlan executionPlan, Guid dmId);

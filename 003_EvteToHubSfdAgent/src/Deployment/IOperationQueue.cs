@@ -40,7 +40,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         
         bool OnDownloadFailed(IExecutionPlan executionPlan, Guid dmId, Guid cmId, uint retryInterval, uint retryCount);
 
-        void OnDownloadProgress(IExecutionPlan executionPlan, Guid contentId, long bytesTransferred, long bytesTotal, Hub.HubApi.Apps.SourceType sourceType, string sourceUrl);
+        void OnDownloadProgress(IExecutionPlan executionPlan, Guid contentId, long bytesTransferred, long bytesTotal, global::EvteTo.Hub.HubApi.Apps.SourceType sourceType, string sourceUrl);
 
         bool OnExecutionDeferral(IExecutionPlan executionPlan, Guid dmId);
 

@@ -377,7 +377,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
                 // The hash is derived from the app id and the manifest version. A version change
                 // therefore changes Hash.
-                Crypto.GetVersionSHA1Hash(appId, appVersion, isUpgradeVersion: true, out byte[] hash);
+                Crypto.GetVersionSHA1Hash(appId, appVersion, lowerCase: true, out byte[] hash);
                 app.Hash = ByteConverter.ToHexString(hash);
 
                 if (appManifestRecord.GetValue<string>("UpgradeCode", out string upgradeCode))

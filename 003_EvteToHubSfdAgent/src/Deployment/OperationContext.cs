@@ -14,7 +14,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
     /// <summary>
     /// Represent an install operation.
     /// </summary>
-    public class OperationContext : OperationContextBase<DependencyContext>, IOperationContext
+    public class OperationContext : OperationContextBase<DependencyContext>, IOperationContext, IServiceProvider
     {
         private readonly StringBuilder _log;
 

@@ -16,6 +16,7 @@ using EvteTo.Hub.SfdAgent.Security;
 using EvteTo.Hub.SfdAgent.Tasks;
 using EvteTo.Hub.SfdAgent.Utils;
 using EvteTo.Hub.SfdAgent.WS1;
+using Task = System.Threading.Tasks.Task;
 
 namespace EvteTo.Hub.SfdAgent.Deployment
 {
@@ -287,7 +288,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                         Logger.TraceSource.Error($"{manifestId}: Type: {type}, Flags: {flags}. Failed to convert user SID.");
                         // Closes the context that was created but not saved, so a rejected request
                         // leaves no half-built operation behind.
-                        context2.Close(isProcessRunning: true);
+                        context2.Close(delete: true);
                         return Guid.Empty;
                     }
 
@@ -320,7 +321,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             catch (Exception ex)
             {
                 Logger.TraceSource.Error($"Unable to run deployment queue task, err {ex}");
-                context2.Close(isProcessRunning: true);
+                context2.Close(delete: true);
                 return Guid.Empty;
             }
         }
@@ -382,7 +383,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
         private bool PopulateInstallDeferralSettings(OperationContext context)
         {
-            if (!stateStore.OpenRecord("Policy", context.ManifestId.AsString(false), create: true, out var iPolicyRecord))
+            if (!stateStore.OpenRecord("Policy", context.ManifestId.AsString(false), readOnly: true, create: true, out var iPolicyRecord))
             {
                 Logger.TraceSource.Information($"Could not find deferral options for {context.ManifestId}");
                 return false;

@@ -26,7 +26,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
          this.sfdFlags = sfdFlags;
       }
 
-      public async Task<bool> RunAsync(DeploymentEventSink deployEventSink, CancellationToken cancellationToken, bool ignoreDisableFlag = false)
+      public async Task<bool> RunAsync(DeploymentEventSink deployEventSink, CancellationToken cancellationToken, bool idleWorker = false)
       {
          Logger.TraceSource.Information();
 
@@ -51,18 +51,21 @@ namespace EvteTo.Hub.SfdAgent.Deployment
          });
 
          // Not awaited: the caller's wait is on the three handles below, so a fault here is only
-         // logged and completedEvent is then never set.
+         // logged; completedEvent is set either way.
          Task.Run<bool>(async () =>
          {
             try
             {
                var rv = await deployMgr.RunAsync(cancellationToken).ConfigureAwait(false);
-               completedEvent.Set();
                return rv;
             }
             catch (Exception ex)
             {
                Logger.TraceSource.Error($"Exception. {ex}");
+            }
+            finally
+            {
+               completedEvent.Set();
             }
 
             return false;

@@ -170,8 +170,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             Logger.TraceSource.Information("Opening State Store: " + subkeyToOpen);
             bool detectionJobsEnabled = featureFlags.IsRunDetectionJobsEnabled;
             Logger.TraceSource.Information("Running detection jobs is " + (!detectionJobsEnabled ? "not " : string.Empty) + "enabled.");
-            if (stateStore.OpenStore(subkeyToOpen, writeable: false,
-                    autoCreateOnWrite: true, out IStateRecord sessionsRecord))
+            if (stateStore.OpenStore(subkeyToOpen, readOnly: true,
+                    create: true, out IStateRecord sessionsRecord))
             {
                 using (sessionsRecord)
                 {
@@ -258,7 +258,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
             try
             {
-                if (!string.IsNullOrEmpty(targetUserSid) && !Sids.GetSid(targetUserSid, ref sid))
+                if (!string.IsNullOrEmpty(targetUserSid) && !Sids.GetSid(targetUserSid, out sid))
                 {
                     Logger.TraceSource.Error("ConvertStringSidToSid('" + targetUserSid + "') failed.");
                     return false;
@@ -297,8 +297,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                             OperationType.Install,
                             stateStore,
                             installOperationFlags,
-                            isLast: processedCount == apps.Count,
-                            addQueryInteraction: false).ConfigureAwait(false);
+                            immediate: processedCount == apps.Count,
+                            wait: false).ConfigureAwait(false);
 
                         if (installTaskId.IsEmpty())
                         {
@@ -322,8 +322,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                             OperationType.Detect,
                             stateStore,
                             detectOperationFlags,
-                            isLast: processedCount == apps.Count,
-                            addQueryInteraction: false).ConfigureAwait(false);
+                            immediate: processedCount == apps.Count,
+                            wait: false).ConfigureAwait(false);
                         
                         if (detectTaskId.IsEmpty())
                         {

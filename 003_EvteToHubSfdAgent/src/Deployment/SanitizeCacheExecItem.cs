@@ -35,7 +35,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// Every path returns zero for both timeout durations, so only retVal tells the plan
         /// whether the step failed.
         /// </summary>
-        public override async Task<(uint totalTimeoutDuration, uint initialTimeoutDuration, bool retVal)> ExecuteAsync(CancellationToken cancellationToken)
+        public override async Task<(uint, uint, bool)> ExecuteAsync(CancellationToken cancellationToken)
         {
             if (!DeploymentObjectCache.GetDeploymentManifest(ExecutionRecord.ManifestId, out DeploymentManifest manifest))
             {

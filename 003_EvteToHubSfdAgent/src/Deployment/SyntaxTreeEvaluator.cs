@@ -215,8 +215,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             Version rhsVer = null;
             // Versions are compared only when both sides are strings that parse, so "10.0" > "9.1"
             // compares component by component rather than character by character.
-            if (VersionConverter.TryParse(left as string, ref lhsVer)
-                && VersionConverter.TryParse(right as string, ref rhsVer))
+            if (VersionConverter.TryParse(left as string, out lhsVer)
+                && VersionConverter.TryParse(right as string, out rhsVer))
             {
                 left = lhsVer;
                 right = rhsVer;

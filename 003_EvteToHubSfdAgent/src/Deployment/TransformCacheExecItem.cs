@@ -36,7 +36,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// Unlike the sanitize step, a missing deployment manifest counts as success here.
         /// GetContentManifestId folds it into the no-content-manifest case.
         /// </summary>
-        public override async Task<(uint totalTimeoutDuration, uint initialTimeoutDuration, bool retVal)> ExecuteAsync(CancellationToken cancellationToken)
+        public override async Task<(uint, uint, bool)> ExecuteAsync(CancellationToken cancellationToken)
         {
             if (!GetContentManifestId(out Guid cmId))
             {

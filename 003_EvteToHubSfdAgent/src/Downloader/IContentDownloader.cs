@@ -16,9 +16,9 @@ namespace EvteTo.Hub.SfdAgent.Downloader
         int DefaultRetries { get; }
 
         /// <summary>
-        /// Returns the retry count and interval to use next, which the caller passes on to
-        /// OnDownloadFailed.
+        /// Returns the download's HRESULT and the retry count and interval packed by RetryStatus,
+        /// which the caller passes on to OnDownloadFailed.
         /// </summary>
-        Task<(uint retryCount, uint retryInterval)> DownloadAsync(ContentManifest contentManifest, Deployment.IServiceProvider services, CancellationToken cancellationToken);
+        Task<(uint result, uint retryStatus)> DownloadAsync(ContentManifest contentManifest, Deployment.IServiceProvider services, CancellationToken cancellationToken);
     }
 }

@@ -117,7 +117,7 @@ public class HubUtility
             };
 
             Guid contentId = default;
-            if (dm.GetContentManifestId(ref contentId))
+            if (dm.GetContentManifestId(out contentId))
             {
                 if (this.deploymentObjectCache.GetContentManifest(contentId, out var cm))
                 {
@@ -143,7 +143,7 @@ public class HubUtility
                 }
             }
 
-            if (this.reboot.GetRestartOptions(appId, out var rebootOptions))
+            if (this.reboot.GetRestartOptions(appId, out (string DelayAfter, uint PromptDuration) rebootOptions))
             {
                 appData.PolicyInfo = new EvteTo.Hub.HubApi.Apps.PolicyData()
                 {

@@ -9,7 +9,6 @@ using EvteTo.Hub.HubApi.Apps;
 using EvteTo.Hub.SfdAgent.Common;
 using EvteTo.Hub.SfdAgent.Configuration;
 using EvteTo.Hub.SfdAgent.Deployment;
-using EvteTo.Hub.SfdAgent.Deployment.ExecutionPlan;
 using EvteTo.Hub.SfdAgent.Diagnostics;
 using EvteTo.Hub.SfdAgent.Hub;
 using EvteTo.Hub.SfdAgent.Schemas;

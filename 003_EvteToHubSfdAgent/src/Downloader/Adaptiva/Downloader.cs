@@ -44,13 +44,13 @@ namespace EvteTo.Hub.SfdAgent.Downloader.Adaptiva
             if (null == contentManifest || null == services) {
                 Logger.TraceSource.Error("contentManifest or services cannot be null.");
 
-                return (HRESULT.E_FAIL, 0);
+                return ((uint)HRESULT.E_FAIL, 0);
             }
 
             if (!services.GetService(out IDeploymentLogger logger)) {
                 Logger.TraceSource.Error("GetService<ILogger> Failed!");
 
-                return (HRESULT.E_FAIL, 0);
+                return ((uint)HRESULT.E_FAIL, 0);
             }
 
             // Retry information is computed once and returned with every outcome after the logger
@@ -66,7 +66,7 @@ namespace EvteTo.Hub.SfdAgent.Downloader.Adaptiva
             Guid cmId = default;
             if (!GuidExtensions.FromString(contentManifest.Identity?.Id, ref cmId)) {
                 logger.Log(ILogger.TRACE, "Unable to get CMID");
-                return (HRESULT.E_FAIL, retryInfo);
+                return ((uint)HRESULT.E_FAIL, retryInfo);
             }
 
             // A delta cache with no entries means the cache already matches the manifest; a null
@@ -74,14 +74,14 @@ namespace EvteTo.Hub.SfdAgent.Downloader.Adaptiva
             if (deploymentCacheUtility.GetDeltaCache(cmId, out var contents)) {
                 if (!contents.Any()) {
                     logger.Log(ILogger.TRACE, "Cache is consistent.  Download not needed.");
-                    return (HRESULT.S_OK, retryInfo);
+                    return ((uint)HRESULT.S_OK, retryInfo);
                 }
             }
 
             if (null == contents) {
                 if (null == contentManifest.Contents) {
                     Logger.TraceSource.Error("ContentManifest has no contents!");
-                    return (HRESULT.E_FAIL, retryInfo);
+                    return ((uint)HRESULT.E_FAIL, retryInfo);
                 }
 
                 contents = contentManifest.Contents;
@@ -91,11 +91,11 @@ namespace EvteTo.Hub.SfdAgent.Downloader.Adaptiva
             // this instance's own token source is cancelled.
             if (await DownloadAsync(cmId, contents, logger, progressCallback, _cancellationTokenSource.Token).SuppressContextFlow()) {
                 logger.Log(ILogger.TRACE, "Download completed successfully.");
-                return (HRESULT.S_OK, retryInfo);
+                return ((uint)HRESULT.S_OK, retryInfo);
             }
             else {
                 logger.Log(ILogger.TRACE, "Download failed");
-                return (HRESULT.E_FAIL, retryInfo);
+                return ((uint)HRESULT.E_FAIL, retryInfo);
             }
         }
 
@@ -189,7 +189,7 @@ namespace EvteTo.Hub.SfdAgent.Downloader.Adaptiva
 
                         logger.Log(ILogger.TRACE, $"[{elapse}] Download starts. ContentId={sourceId}. FileName={contentId}");
 
-                        if (!adaptivaClient.ContentDownload(sourceId, contentId, cacheDir, sha256, preserveFileName: true, fallbackUrls, out var res))
+                        if (!adaptivaClient.ContentDownload(sourceId, contentId, cacheDir, sha256, fallbackToCdn: true, fallbackUrls, out var res))
                         {
                             logger.Log(ILogger.TRACE, $"[{elapse}] AdaptivaContentDownload failed. ContentId={sourceId}.");
                             Cancel(p2pSourceIds, logger);

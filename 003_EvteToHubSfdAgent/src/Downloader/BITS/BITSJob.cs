@@ -64,7 +64,7 @@ namespace EvteTo.Hub.SfdAgent.Downloader.BITS
 
                   // Adjust BITS job priority to prevent download from being throttled.
                   if (Traits.Priority != BG_JOB_PRIORITY.BG_JOB_PRIORITY_FOREGROUND) {
-                     job5.SetPriority(BITSReference5_0.BG_JOB_PRIORITY.BG_JOB_PRIORITY_FOREGROUND);
+                     job5.SetPriority(BG_JOB_PRIORITY.BG_JOB_PRIORITY_FOREGROUND);
                   }
 
                   // This sets BITS_JOB_PROPERTY_DYNAMIC_CONTENT, which makes BITS use plain GET
@@ -109,7 +109,7 @@ namespace EvteTo.Hub.SfdAgent.Downloader.BITS
       /// </summary>
       public async Task<uint> WaitForCompletionAsync(CancellationToken cancellationToken) {
          // Run off the main task
-         return await Task.Run(async () => {
+         return await Task.Run<uint>(async () => {
             Logger.TraceSource.Information($"IsCancellationTokenNone: {cancellationToken == CancellationToken.None}");
 
             if (this._job == null) {

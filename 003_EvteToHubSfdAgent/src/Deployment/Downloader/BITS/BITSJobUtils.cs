@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -51,7 +52,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment.Downloader.BITS
                     if (!bitsManager.GetJob(bitsJobId, out bitsJob))
                     {
                         Logger.TraceSource.Information("Pre-existing job might be gone. Create new job.");
-                        if (!bitsManager.CreateJob(jobName: cmIdString, out bitsJob))
+                        if (!bitsManager.CreateJob(displayName: cmIdString, out bitsJob))
                         {
                             Logger.TraceSource.Error("CreateJob( " + cmIdString + " ) failed.");
                             return false;
@@ -63,7 +64,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment.Downloader.BITS
                 else
                 {
                     Logger.TraceSource.Information("Create new job.");
-                    if (!bitsManager.CreateJob(jobName: cmIdString, out bitsJob))
+                    if (!bitsManager.CreateJob(displayName: cmIdString, out bitsJob))
                     {
                         Logger.TraceSource.Error("CreateJob( " + cmIdString + " ) failed.");
                         return false;
@@ -73,7 +74,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment.Downloader.BITS
                     isNewJob = true;
                 }
 
-                logger.Log(TraceEventType.Verbose, "Using BITS job " + bitsJobId + ".");
+                logger.Log((int)TraceEventType.Verbose, "Using BITS job " + bitsJobId + ".");
 
                 //update BITS ID to DB (only once as this is a one time action)
                 if (isNewJob && !cmRecord.SetValue("BITSJob", bitsJobId))
@@ -157,7 +158,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment.Downloader.BITS
 
                         if (matchingSource == null && (content.Source?.Length ?? 0) > 0)
                         {
-                            if (!(cachedFile is BITSReference5_0.IBackgroundCopyFile2 job))
+                            if (!(cachedFile is BITSReference4_0.IBackgroundCopyFile2 job))
                             {
                                 Logger.TraceSource.Error($"Unable to cast to IBackgroundCopyFile2");
                                 return false;
@@ -188,7 +189,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment.Downloader.BITS
                     }
 
                     Logger.TraceSource.Information($"Adding download job. Local path: \"{localPath}\"");
-                    logger.Log(TraceEventType.Verbose, "Download Source Type: " + firstSource.Type + ", URL: " + firstSource.Value);
+                    logger.Log((int)TraceEventType.Verbose, "Download Source Type: " + firstSource.Type + ", URL: " + firstSource.Value);
 
                     // Set the source type of first item as default for the job
                     bitsJob.SetContentManifestContentSource(firstSource);
@@ -232,25 +233,25 @@ namespace EvteTo.Hub.SfdAgent.Deployment.Downloader.BITS
             if (!job.GetBranchCacheStatisticsForJob(out long bytesFromCache, out long bytesFromServer,
                 out bool downloadedFromPeer, out int numFilesInvalidStats))
             {
-                logger.Log(TraceEventType.Verbose, "BITS job: error when obtaining BranchCache statistics.");
-                logger.Log(TraceEventType.Verbose, $@"BITS job: number of files with invalid BranchCache statistics = {numFilesInvalidStats}");
+                logger.Log((int)TraceEventType.Verbose, "BITS job: error when obtaining BranchCache statistics.");
+                logger.Log((int)TraceEventType.Verbose, $@"BITS job: number of files with invalid BranchCache statistics = {numFilesInvalidStats}");
             }
 
-            logger.Log(TraceEventType.Verbose, @"BITS job: downloaded from peer = " + (downloadedFromPeer ? "true" : "false"));
-            logger.Log(TraceEventType.Verbose, $@"BITS job: bytes downloaded from cache = {bytesFromCache}");
-            logger.Log(TraceEventType.Verbose, $@"BITS job: bytes downloaded from server = {bytesFromServer}");
+            logger.Log((int)TraceEventType.Verbose, @"BITS job: downloaded from peer = " + (downloadedFromPeer ? "true" : "false"));
+            logger.Log((int)TraceEventType.Verbose, $@"BITS job: bytes downloaded from cache = {bytesFromCache}");
+            logger.Log((int)TraceEventType.Verbose, $@"BITS job: bytes downloaded from server = {bytesFromServer}");
 
             branchCache.GetBranchCacheServiceEnableValue(out bool value);
-            logger.Log(TraceEventType.Verbose, $@"BITS job: BranchCache service is " + (value ? "enabled" : "disabled"));
+            logger.Log((int)TraceEventType.Verbose, $@"BITS job: BranchCache service is " + (value ? "enabled" : "disabled"));
 
             if (branchCache.SaveBranchCacheStatistics(contentManifestRecord, bytesFromCache, bytesFromServer,
                 downloadedFromPeer, value, job.GetJobDownloadSourceTypes()))
             {
-                logger.Log(TraceEventType.Verbose, @"BITS job: successfully saved BranchCache statistics for CMID " + contentManifestId.AsString());
+                logger.Log((int)TraceEventType.Verbose, @"BITS job: successfully saved BranchCache statistics for CMID " + contentManifestId.AsString());
             }
             else
             {
-                logger.Log(TraceEventType.Verbose, @"BITS job: failed to save BranchCache statistics for CMID " + contentManifestId.AsString() + ".");
+                logger.Log((int)TraceEventType.Verbose, @"BITS job: failed to save BranchCache statistics for CMID " + contentManifestId.AsString() + ".");
             }
 
             return true;
