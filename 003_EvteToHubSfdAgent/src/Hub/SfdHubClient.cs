@@ -327,7 +327,14 @@ namespace EvteTo.Hub.SfdAgent.Hub
                     var mutexSecurity = new System.Security.AccessControl.MutexSecurity();
                     mutexSecurity.AddAccessRule(rule);
 
-                    requestSettingsOwnerMutex.SetAccessControl(mutexSecurity);
+                    try
+                    {
+                        requestSettingsOwnerMutex.SetAccessControl(mutexSecurity);
+                    }
+                    catch (PlatformNotSupportedException)
+                    {
+                        // No access lists on this platform: the mutex is open to all users already.
+                    }
                 }
             }
 
