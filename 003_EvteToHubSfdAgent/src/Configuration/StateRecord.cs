@@ -9,20 +9,28 @@ using EvteTo.Hub.SfdAgent.Diagnostics;
 namespace EvteTo.Hub.SfdAgent.Configuration
 {
     /// <summary>
-    /// A record kept as a registry key: values are registry values, sub-records are sub-keys.
+    /// A record kept as a registry key: values are registry values, sub-records are sub-keys. The
+    /// key is opened for each use and closed right after, so no handle is held between calls
+    /// (under Mono, closing one handle of a key drops every other open handle of it).
     /// </summary>
     public sealed class StateRecord : IStateRecord
     {
         private readonly RegistryKey baseKey;
         private readonly string path;
-        private RegistryKey key;
 
-        internal StateRecord(RegistryKey baseKey, string path, RegistryKey key, bool readOnly)
+        internal StateRecord(RegistryKey baseKey, string path, bool readOnly)
         {
             this.baseKey = baseKey;
             this.path = path;
-            this.key = key;
             IsReadOnly = readOnly;
+        }
+
+        private T Use<T>(bool writable, Func<RegistryKey, T> use, T missing = default)
+        {
+            using (var key = baseKey.OpenSubKey(path, writable))
+            {
+                return key == null ? missing : use(key);
+            }
         }
 
         public string Name => path.Substring(path.LastIndexOf('\\') + 1);
@@ -47,8 +55,7 @@ namespace EvteTo.Hub.SfdAgent.Configuration
         {
             try
             {
-                key.Flush();
-                return true;
+                return Use(false, key => { key.Flush(); return true; });
             }
             catch (Exception ex)
             {
@@ -61,7 +68,6 @@ namespace EvteTo.Hub.SfdAgent.Configuration
         {
             try
             {
-                key.Close();
                 baseKey.DeleteSubKeyTree(path, false);
                 baseKey.Flush();
                 return true;
@@ -73,7 +79,7 @@ namespace EvteTo.Hub.SfdAgent.Configuration
             }
         }
 
-        public bool GetValue<T>(string name, out T value) => StateValues.FromStored(key.GetValue(name), out value);
+        public bool GetValue<T>(string name, out T value) => StateValues.FromStored(Use(false, key => key.GetValue(name)), out value);
 
         public T GetValue<T>(string name, T defaultValue = default) => GetValue(name, out T value) ? value : defaultValue;
 
@@ -88,8 +94,7 @@ namespace EvteTo.Hub.SfdAgent.Configuration
             try
             {
                 var (stored, kind) = StateValues.ToStored(value);
-                key.SetValue(name, stored, kind);
-                return true;
+                return Use(true, key => { key.SetValue(name, stored, kind); return true; });
             }
             catch (Exception ex)
             {
@@ -105,29 +110,27 @@ namespace EvteTo.Hub.SfdAgent.Configuration
                 return false;
             }
 
-            key.DeleteValue(name, false);
-            return true;
+            return Use(true, key => { key.DeleteValue(name, false); return true; });
         }
 
-        public bool HasValue(string name) => key.GetValue(name) != null;
+        public bool HasValue(string name) => Use(false, key => key.GetValue(name)) != null;
 
         public bool GetRecord(string name, bool readOnly, out IStateRecord record)
         {
-            var childPath = path + "\\" + KeyName(name);
-            var child = baseKey.OpenSubKey(childPath, !readOnly);
-            record = child == null ? null : new StateRecord(baseKey, childPath, child, readOnly);
+            record = HasRecord(name) ? new StateRecord(baseKey, path + "\\" + KeyName(name), readOnly) : null;
             return record != null;
         }
 
         public IStateRecord GetOrCreateRecord(string name)
         {
             var childPath = path + "\\" + KeyName(name);
-            return new StateRecord(baseKey, childPath, baseKey.CreateSubKey(childPath), false);
+            baseKey.CreateSubKey(childPath).Close();
+            return new StateRecord(baseKey, childPath, false);
         }
 
         public IEnumerable<IStateRecord> GetRecords(bool readOnly = true)
         {
-            foreach (var name in key.GetSubKeyNames())
+            foreach (var name in Use(false, key => key.GetSubKeyNames(), Array.Empty<string>()))
             {
                 if (GetRecord(name, readOnly, out var record))
                 {
@@ -157,7 +160,7 @@ namespace EvteTo.Hub.SfdAgent.Configuration
 
         public IEnumerable<Tuple<string, object>> GetValues()
         {
-            return key.GetValueNames().Select(name => Tuple.Create(name, key.GetValue(name))).ToList();
+            return Use(false, key => key.GetValueNames().Select(name => Tuple.Create(name, key.GetValue(name))).ToList(), new List<Tuple<string, object>>());
         }
 
         public uint InstallCount => GetValue<uint>(nameof(InstallCount));
@@ -178,8 +181,6 @@ namespace EvteTo.Hub.SfdAgent.Configuration
 
         public void Dispose()
         {
-            key?.Close();
-            key = null;
         }
     }
 

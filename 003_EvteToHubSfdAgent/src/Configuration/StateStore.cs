@@ -59,19 +59,15 @@ namespace EvteTo.Hub.SfdAgent.Configuration
             record = null;
             try
             {
-                var key = create ? baseKey.CreateSubKey(path) : baseKey.OpenSubKey(path, !readOnly);
-                if (key != null && create && readOnly)
+                using (var key = create ? baseKey.CreateSubKey(path) : baseKey.OpenSubKey(path, !readOnly))
                 {
-                    key.Close();
-                    key = baseKey.OpenSubKey(path, false);
+                    if (key == null)
+                    {
+                        return false;
+                    }
                 }
 
-                if (key == null)
-                {
-                    return false;
-                }
-
-                record = new StateRecord(baseKey, path, key, readOnly);
+                record = new StateRecord(baseKey, path, readOnly);
                 return true;
             }
             catch (Exception ex)

@@ -299,40 +299,43 @@ namespace EvteTo.Hub.SfdAgent.Deployment
     }
 
     /// <summary>
-    /// Events of an operation and its plan.
+    /// Events of an operation and its plan. The deployment manager raises them under the names of
+    /// its callbacks, the notification center reads them under the names of the context and item
+    /// changes they are: each pair shares one value.
     /// </summary>
     public enum ExecutionPlanEventId
     {
-        Queued = 1,
-        OperationQueued = Queued,
-        Wait,
+        Wait = 1,
         Canceled,
         Cancellable,
         CatalogChanged,
         CatalogFailed,
         CatalogLoaded,
         ContextCompleted,
+        DeploymentStopExecution = ContextCompleted,
         ContextCreated,
+        Queued = ContextCreated,
+        OperationQueued = ContextCreated,
         ContextExecutionStateChanged,
+        DeploymentFinalState = ContextExecutionStateChanged,
         ContextInProgressChanged,
         ContextLoaded,
         ContextStateChanged,
         ContextSuspendStateChanged,
+        DeploymentFailed = ContextSuspendStateChanged,
         DependencyProgressed,
-        DeploymentAfterExecution,
+        DeploymentSyncContext = DependencyProgressed,
+        ItemProgressed,
+        DeploymentAfterExecution = ItemProgressed,
+        OperationProgressed,
+        DeploymentDownloadProgress = OperationProgressed,
         DeploymentAfterRollback,
         DeploymentBeforeExecution,
-        DeploymentDownloadProgress,
-        DeploymentFailed,
-        DeploymentFinalState,
-        DeploymentStopExecution,
-        DeploymentSyncContext,
         DownloadCanceled,
         DownloadFailed,
         DownloadSucceeded,
         ItemCanceled,
         ItemFailed,
-        ItemProgressed,
         ItemQueued,
         ItemSkipped,
         ItemStarted,
@@ -341,7 +344,6 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         OperationDownloadCompleted,
         OperationDownloadStarted,
         OperationPrepared,
-        OperationProgressed,
         OperationSucceeded,
         ProgressRequest,
     }

@@ -240,12 +240,13 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         /// </summary>
         public override async Task<bool> StopAsync()
         {
+            Task<bool> runnerWaitTask = null;
             try
             {
                 Diagnostics.Logger.TraceSource.Information($"Stop called.");
                 // The wait task is started before the plans are suspended. Suspending is what lets
                 // the runner loop finish and free the slot within the 10-second limit.
-                var runnerWaitTask = runnerSync.WaitAsync(10000);
+                runnerWaitTask = runnerSync.WaitAsync(10000);
                 _ = await base.StopAsync().SuppressContextFlow();
                 if (!IsValid) { Diagnostics.Logger.TraceSource.Error($"AppManifests Store does not exists."); return false; }
 
@@ -258,9 +259,9 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                         plan.Suspend();
                     }
                 }
-                // The boolean result is ignored. After 10 seconds stop goes on whether or not the
-                // runner has finished.
-                _ = await runnerWaitTask.ConfigureAwait(false);
+                // After 10 seconds stop goes on whether or not the runner has finished; the slot
+                // is released below only if this wait got it.
+                await runnerWaitTask.ConfigureAwait(false);
                 cancellation.Cancel();
             }
             catch (Exception ex)
@@ -269,7 +270,11 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             }
             finally
             {
-                runnerSync.Release();
+                if (runnerWaitTask != null && await runnerWaitTask.ConfigureAwait(false))
+                {
+                    runnerSync.Release();
+                }
+
                 Diagnostics.Logger.TraceSource.Information($"Stop completed.");
             }
 

@@ -57,10 +57,10 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         private bool IsRelationalOperator()
         {
             // Relies on the enum placing every relational operator, including OpContains, between
-            // OpGreaterThanOrEqual and OpLesserThanOrEqual. Reordering the enum changes which
-            // tokens are treated as comparisons.
-            return _currentToken.Type >= TokenAndNodeType.OpGreaterThanOrEqual &&
-                   _currentToken.Type <= TokenAndNodeType.OpLesserThanOrEqual;
+            // OpGreaterThan and OpContains. Reordering the enum changes which tokens are treated
+            // as comparisons.
+            return _currentToken.Type >= TokenAndNodeType.OpGreaterThan &&
+                   _currentToken.Type <= TokenAndNodeType.OpContains;
         }
 
         private void SkipWhiteSpaces()

@@ -233,8 +233,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 return true;
             }
 
-            // Comparisons test for exactly 1 and -1, which relies on CompareTo returning unit
-            // values for the compared types; some types return other magnitudes.
+            // CompareTo promises only the sign of its result, so the comparisons test the sign.
             int cmpResult = leftComparable.CompareTo(rightComparable);
             switch (node.Type)
             {
@@ -248,11 +247,11 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     break;
 
                 case TokenAndNodeType.OpGreaterThan:
-                    result = cmpResult == 1;
+                    result = cmpResult > 0;
                     break;
 
                 case TokenAndNodeType.OpLesserThan:
-                    result = cmpResult == -1;
+                    result = cmpResult < 0;
                     break;
 
                 case TokenAndNodeType.OpGreaterThanOrEqual:
