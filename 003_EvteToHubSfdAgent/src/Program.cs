@@ -168,7 +168,7 @@ namespace EvteTo.Hub.SfdAgent
                     case "tryuninstall": return await uninstall.TryUninstallAsync();
                 }
             }
-            catch (Exception e) when (e is ArgumentException || e is FormatException)
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is Google.Protobuf.InvalidProtocolBufferException)
             {
                 Console.Error.WriteLine(e.Message);
             }
