@@ -42,9 +42,9 @@ namespace EvteTo.Hub.SfdAgent.Common
             return dictionary.TryGetValue(key, out var raw) && raw.TryCast(out value);
         }
 
-        public static object FirstOrDefault(this IEnumerable enumerable) => enumerable.Cast<object>().FirstOrDefault();
+        public static object FirstOrDefault(this IEnumerable enumerable) => Enumerable.FirstOrDefault(enumerable.Cast<object>());
 
-        public static object SingleOrDefault(this IEnumerable enumerable) => enumerable.Cast<object>().SingleOrDefault();
+        public static object SingleOrDefault(this IEnumerable enumerable) => Enumerable.SingleOrDefault(enumerable.Cast<object>());
 
         /// <summary>
         /// An HRESULT succeeds when its severity bit is clear.

@@ -82,7 +82,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         Success = Complete,
         Canceled = 5,
         Cancelled = Canceled,
-        USER_CANCELED = Canceled,
+        USER_CANCELED = Aborted,
         SYSTEM_CANCELED = 6,
         SYSTEM_EMERGENCY_CANCELLED = 7,
     }
