@@ -79,7 +79,8 @@ static BOOL succeed(void)
 static int win32_error(int unix_error)
 {
     switch (unix_error) {
-    case ENOENT: case ENOTDIR: return unix_error == ENOENT ? 2 : 3;
+    case ENOENT: return 2;
+    case ENOTDIR: return 3;
     case EACCES: case EPERM: return ERROR_ACCESS_DENIED;
     case EEXIST: return ERROR_ALREADY_EXISTS;
     case ENOMEM: return 8;
@@ -89,13 +90,20 @@ static int win32_error(int unix_error)
 
 /* UTF-16 <-> UTF-8 */
 
+/* The UTF-16 units of text, its terminator included. */
+static size_t units_of(const WCHAR *text)
+{
+    size_t n = 0;
+    while (text[n])
+        n++;
+    return n + 1;
+}
+
 static char *utf8(const WCHAR *text)
 {
     if (!text)
         return NULL;
-    size_t length = 0;
-    while (text[length])
-        length++;
+    size_t length = units_of(text) - 1;
     char *out = malloc(length * 3 + 1), *p = out;
     for (size_t i = 0; i < length; i++) {
         uint32_t c = text[i];
@@ -446,14 +454,6 @@ BOOL DestroyEnvironmentBlock(void *block)
 {
     free(block);
     return succeed();
-}
-
-static size_t units_of(const WCHAR *text)
-{
-    size_t n = 0;
-    while (text[n])
-        n++;
-    return n + 1;
 }
 
 static char **environment_of(const void *block, int unicode)
