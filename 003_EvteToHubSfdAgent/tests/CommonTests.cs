@@ -12,8 +12,8 @@ namespace EvteTo.Hub.SfdAgent.Tests
         public void GuidsConvertToAndFromText()
         {
             var id = Guid.Parse("0f8fad5b-d9cb-469f-a165-70867728950e");
-            Assert.Equal("{0f8fad5b-d9cb-469f-a165-70867728950e}", id.AsString());
-            Assert.Equal("0f8fad5b-d9cb-469f-a165-70867728950e", id.AsString(false));
+            Assert.Equal("{0F8FAD5B-D9CB-469F-A165-70867728950E}", id.AsString());
+            Assert.Equal("0F8FAD5B-D9CB-469F-A165-70867728950E", id.AsString(false));
             Assert.Equal(id, "{0F8FAD5B-D9CB-469F-A165-70867728950E}".FromString());
             Assert.Equal(Guid.Empty, ((string)null).FromString());
             Assert.Throws<FormatException>(() => "not a guid".FromString());

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using EvteTo.Hub.ClientPlatform.Api;
+using EvteTo.Hub.SfdAgent.Common;
 using EvteTo.Hub.SfdAgent.Configuration;
 using EvteTo.Hub.SfdAgent.Deployment;
 using EvteTo.Hub.SfdAgent.Hub;
@@ -61,9 +62,9 @@ namespace EvteTo.Hub.SfdAgent.Tests
                 Assert.True(await center.NotifyWs1EventAsync(install, ExecutionPlanEventId.ContextLoaded, id));
                 Assert.False(await center.NotifyWs1EventAsync(detect, ExecutionPlanEventId.ContextLoaded, id));
                 Assert.False(await center.NotifyWs1EventAsync(install, ExecutionPlanEventId.DownloadFailed, id));
-                Assert.Contains("Sample App", await cache.GetCacheTableDataAsync("Apps", id.ToString("B")));
-                Assert.Contains(Agent.App, await cache.GetCacheTableDataAsync("AppOperations", install.OperationId.ToString("B")));
-                Assert.DoesNotContain(detect.OperationId.ToString(), await cache.GetCacheTableDataAsync("AppOperations", "*"));
+                Assert.Contains("Sample App", await cache.GetCacheTableDataAsync("Apps", id.AsString()));
+                Assert.Contains(Agent.App, await cache.GetCacheTableDataAsync("AppOperations", install.OperationId.AsString()));
+                Assert.DoesNotContain(detect.OperationId.AsString(), await cache.GetCacheTableDataAsync("AppOperations", "*"));
 
                 // Download progress goes out as an "AppDownload" event.
                 var progress = new ItemStatusInfo { Download = new ItemStatusInfo.DownloadInfo { ContentId = Guid.Parse(Agent.Content), BytesTransferred = 64, BytesTotal = 150 } };

@@ -64,6 +64,12 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.Contains(Agent.Runtime, app.GetValue<string>("ReferencedDependencies"));
             Assert.Equal(1u, InstallCountFlags.GetReferenceCount(Record(Agent.Runtime).GetValue<uint>("InstallCount")));
 
+            // A second install of the installed app leaves one reference to its dependency.
+            Assert.Equal(0, await Queue(OperationType.Install));
+            Assert.Equal(0, await agent.Get<IDeploymentUtils>().ProcessQueueAsync());
+            Assert.Equal("{" + Agent.Runtime + "}", Record(Agent.App).GetValue<string>("ReferencedDependencies"));
+            Assert.Equal(1u, InstallCountFlags.GetReferenceCount(Record(Agent.Runtime).GetValue<uint>("InstallCount")));
+
             Assert.Equal(0, await Queue(OperationType.Uninstall));
             Assert.Equal(0, await agent.Get<IDeploymentUtils>().ProcessQueueAsync());
             Assert.False(File.Exists(Path.Combine(agent.AppFolder, "app.txt")));

@@ -54,11 +54,11 @@ namespace EvteTo.Hub.SfdAgent.Tests
         public void FindsGuidRecordsWhateverTheirSpelling()
         {
             var id = Guid.NewGuid();
-            Assert.True(store.OpenOrCreateRecord("AppManifests", id.ToString("B").ToUpperInvariant(), out var record));
+            Assert.True(store.OpenOrCreateRecord("AppManifests", id.ToString("B"), out var record));
             record.Dispose();
 
             Assert.True(store.OpenRecord("AppManifests", id.ToString("D"), true, out record));
-            Assert.Equal(id.ToString("B"), record.Name);
+            Assert.Equal(id.ToString("B").ToUpperInvariant(), record.Name);
             record.Dispose();
             Assert.True(store.OpenStore("AppManifests", false, out var manifests));
             using (manifests)

@@ -28,11 +28,11 @@ namespace EvteTo.Hub.SfdAgent.Common
         }
 
         /// <summary>
-        /// "{xxxxxxxx-...}" with braces, "xxxxxxxx-..." without.
+        /// "{XXXXXXXX-...}" with braces, "XXXXXXXX-..." without, in upper case as Windows writes a GUID.
         /// </summary>
         public static string AsString(this Guid guid, bool braces = true)
         {
-            return guid.ToString(braces ? "B" : "D");
+            return guid.ToString(braces ? "B" : "D").ToUpperInvariant();
         }
 
         public static bool IsEmpty(this Guid guid) => guid == Guid.Empty;

@@ -38,10 +38,10 @@ namespace EvteTo.Hub.SfdAgent.Configuration
         public bool IsReadOnly { get; }
 
         /// <summary>
-        /// A record named by a GUID is kept under one spelling ("{...}" in lower case), so it is
+        /// A record named by a GUID is kept under one spelling ("{...}" in upper case), so it is
         /// found whichever GUID form the caller uses.
         /// </summary>
-        internal static string KeyName(string name) => Guid.TryParse(name, out var guid) ? guid.ToString("B") : name;
+        internal static string KeyName(string name) => Guid.TryParse(name, out var guid) ? guid.AsString() : name;
 
         public bool Exists()
         {
