@@ -87,7 +87,7 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.False(Directory.Exists(agent.AppFolder));
             var app = Record(Agent.App);
             Assert.False(app.GetValue<bool>("IsInstalled"));
-            Assert.Equal(OperationStatus.PreInstall_Error, app.GetValue<OperationStatus>("LastStatusCode"));
+            Assert.Equal(OperationStatus.Error, app.GetValue<OperationStatus>("LastStatusCode"));
         }
 
         [Fact]

@@ -50,7 +50,10 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.Equal("runtime\n", File.ReadAllText(Path.Combine(agent.AppFolder, "runtime.txt")));
             Assert.Contains("\"IsInstalled\": true", Expect(0, "GetApp", Agent.App));
             Assert.Contains("\"IsInstalled\":true", Expect(0, "GetCache", "Apps", "{" + Agent.App + "}"));
-            Assert.Contains("\"ProductCode\":\"{" + Agent.Runtime + "}\"", Expect(0, "GetCache", "AppOperations", "*"));
+            var operations = Expect(0, "GetCache", "AppOperations", "*");
+            Assert.Contains("\"ProductCode\":\"{" + Agent.Runtime + "}\"", operations);
+            Assert.Contains("\"Action\":1,\"State\":3", operations);
+            Assert.DoesNotContain("\"State\":2", operations);
             Assert.Contains(" AppDownload ", File.ReadAllText(Path.Combine(agent.HubFolder, "events.log")));
             Assert.True(Directory.Exists(Path.Combine(agent.Root, "data", "c")));
 
@@ -63,18 +66,29 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.False(File.Exists(Path.Combine(agent.AppFolder, "app.txt")));
             Assert.False(File.Exists(Path.Combine(agent.AppFolder, "runtime.txt")));
             Assert.Contains("\"IsInstalled\": false", Expect(0, "GetApp", Agent.App));
+            // The finished install's operations are dropped from the hub once the uninstall ends.
+            operations = Expect(0, "GetCache", "AppOperations", "*");
+            Assert.Contains("\"Action\":2,\"State\":3", operations);
+            Assert.DoesNotContain("\"Action\":1", operations);
         }
 
-        [Fact]
-        public void EndsTheOperationAsFailedWhenTheInstallCommandFails()
+        [Theory]
+        [InlineData("mkdir -p \"%SAMPLE_APP_DIR%\" &amp;&amp; cp app.txt \"%SAMPLE_APP_DIR%/app.txt\"", "exit 5", 0x702, "Deployment execution failed.")]
+        [InlineData("AutoInstall=\"true\" Fatal=\"true\"", "AutoInstall=\"false\" Fatal=\"false\"", 0x402, "Downloaded content differs from Content Manifest.")]
+        public void ReportsAFailedInstallAtTheStageThatFailed(string command, string failingCommand, uint status, string error)
         {
-            AddSamples(app => app.Replace("mkdir -p \"%SAMPLE_APP_DIR%\" &amp;&amp; cp app.txt \"%SAMPLE_APP_DIR%/app.txt\"", "exit 5"));
+            // The second case installs the app without its dependency, from content with a wrong hash.
+            agent.EnableHubFeature("HubV1Notifications");
+            AddSamples(app => app.Replace(command, failingCommand), content => status == 0x402 ? content.Replace("SHA256=\"c4", "SHA256=\"d4") : content);
             Expect(0, "Install", Agent.App);
             Expect(0, "ProcessQueue");
             var app = Expect(0, "GetApp", Agent.App);
             Assert.Contains("\"IsInstalled\": false", app);
-            Assert.Contains("Deployment execution failed.", app);
-            Assert.Contains("Exec completed, ExitCode=5 (failure code)", Log);
+            Assert.Contains($"\"Status\": {status},", app);
+            Assert.Contains(error, app);
+            var hub = Expect(0, "GetCache", "Apps", "{" + Agent.App + "}");
+            Assert.Contains($"\"LastStatus\":{{\"Code\":{status},\"Status\":3,", hub);
+            Assert.Contains($"\"LastError\":{ErrorCodes.E_FAIL},\"LastErrorDescription\":\"{error}\"", hub);
         }
 
         [Fact]

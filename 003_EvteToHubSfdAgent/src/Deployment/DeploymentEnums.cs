@@ -192,7 +192,11 @@ namespace EvteTo.Hub.SfdAgent.Deployment
     /// Stages of a deployment, each a 2-bit slot of a packed uint (16 slots). The plans, the
     /// manager, the status mapping and the notifications name the slots in their own words;
     /// names of one slot share its index. Ranges the code walks (Deployment to Timeout,
-    /// CacheRequirement to Done) are contiguous.
+    /// CacheRequirement to Done) are contiguous. The status mapping lets the last of
+    /// CacheRequirement to Done that has a result decide, so the plan's stages sit on those slots
+    /// in the order the plan runs them: requirements, dependencies, cache sanitize, cache check,
+    /// transform, execution, final detection. The download sits outside them: a failed download
+    /// leaves the cache check before it failed.
     /// </summary>
     public enum DeploymentState
     {
@@ -204,25 +208,25 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         Target = 0,
         NotInstalled = 0,
         REFERENCE_COUNT = 1,
-        DEPENDENCIES = 2,
-        Dependency = 2,
-        Init = 2,
+        DownloadContent = 2,
         CacheRequirement = 3,
-        SanitizeCache = 3,
+        REQUIREMENTS_EVAL = 3,
+        Requirements = 3,
         PreRequirement = 4,
-        REQUIREMENTS_EVAL = 4,
-        Requirements = 4,
+        DEPENDENCIES = 4,
+        Dependency = 4,
+        Init = 4,
         PreScript = 5,
-        CacheConsistency = 5,
-        DOWNLOAD = 5,
-        Notification = 5,
+        SanitizeCache = 5,
         PendingUpdate = 6,
-        DownloadContent = 6,
+        CacheConsistency = 6,
+        DOWNLOAD = 6,
+        Notification = 6,
         ApplyUpdate = 7,
-        EXEC_DEPLOYMENT = 7,
-        Execution = 7,
+        PostDownload = 7,
         PostRequirement = 8,
-        PostDownload = 8,
+        EXEC_DEPLOYMENT = 8,
+        Execution = 8,
         PostScript = 9,
         Validation = 10,
         Done = 11,
@@ -301,7 +305,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
     /// <summary>
     /// Events of an operation and its plan. The deployment manager raises them under the names of
     /// its callbacks, the notification center reads them under the names of the context and item
-    /// changes they are: each pair shares one value.
+    /// changes they are: each pair shares one value. The events that send a download event to the
+    /// hub share theirs with the download state they report (queued, started, completed).
     /// </summary>
     public enum ExecutionPlanEventId
     {
@@ -312,10 +317,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         CatalogFailed,
         CatalogLoaded,
         ContextCompleted,
-        DeploymentStopExecution = ContextCompleted,
         ContextCreated,
         Queued = ContextCreated,
-        OperationQueued = ContextCreated,
         ContextExecutionStateChanged,
         DeploymentFinalState = ContextExecutionStateChanged,
         ContextInProgressChanged,
@@ -325,10 +328,12 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         DeploymentFailed = ContextSuspendStateChanged,
         DependencyProgressed,
         DeploymentSyncContext = DependencyProgressed,
+        DeploymentStopExecution = DependencyProgressed,
         ItemProgressed,
         DeploymentAfterExecution = ItemProgressed,
         OperationProgressed,
         DeploymentDownloadProgress = OperationProgressed,
+        OperationDownloadStarted = OperationProgressed,
         DeploymentAfterRollback,
         DeploymentBeforeExecution,
         DownloadCanceled,
@@ -341,10 +346,10 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         ItemStarted,
         ItemSucceeded,
         OperationCanceled,
-        OperationDownloadCompleted,
-        OperationDownloadStarted,
         OperationPrepared,
+        OperationQueued = OperationPrepared,
         OperationSucceeded,
+        OperationDownloadCompleted = OperationSucceeded,
         ProgressRequest,
     }
 
