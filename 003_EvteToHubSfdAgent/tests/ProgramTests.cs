@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using EvteTo.Hub.SfdAgent.Configuration;
 using EvteTo.Hub.SfdAgent.Deployment;
+using EvteTo.Hub.SfdAgent.Resources;
 using Xunit;
 
 namespace EvteTo.Hub.SfdAgent.Tests
@@ -148,6 +150,19 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Expect(1, "InstallationValidation");
             Assert.Contains("UninstallFlag: True", Log);
             Expect(1, "TryUninstall");
+        }
+
+        [Fact]
+        public void EmbedsTheScheduledTasks()
+        {
+            XNamespace task = "http://schemas.microsoft.com/windows/2004/02/mit/task";
+            foreach (var (name, command) in new[] { (Files.UninstallTask, "InstallationValidation"), (Files.ProcessQueueTask, "ProcessQueue"), (Files.RequiredAppsCheckTask, "CheckRequiredApps") })
+            {
+                Assert.True(Files.ReadFileResource(name, out var xml), name);
+                var exec = XDocument.Parse(xml).Root.Element(task + "Actions").Element(task + "Exec");
+                Assert.EndsWith(@"\EvteTo.Hub.SfdAgent.exe", exec.Element(task + "Command").Value);
+                Assert.Equal(command, exec.Element(task + "Arguments").Value);
+            }
         }
 
         [Fact]
