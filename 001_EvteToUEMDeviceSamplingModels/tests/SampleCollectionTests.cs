@@ -37,8 +37,9 @@ namespace EvteTo.UEM.DeviceSampling.Models.Tests
 
             Assert.Contains("\"DeviceType\":\"WINDOWS_DESKTOP\"", json);
             Assert.DoesNotContain("\"Count\"", json);
-            Assert.Equal(4, again.Count);
+            Assert.Equal(6, again.Count);
             Assert.Equal(2, again.InterdependentSamples[0].Entries.Count);
+            Assert.Equal(new byte?[] { 80, 35 }, again.PowerSamplesV2!.Select(p => p.BatteryLifePercent));
         }
 
         [Fact]
@@ -87,7 +88,7 @@ namespace EvteTo.UEM.DeviceSampling.Models.Tests
             collection.PowerSamples = new();
             Assert.False(collection.TryGetValue(typeof(PowerSample), out var power));
             Assert.Null(power);
-            Assert.Equal(4, collection.Count);
+            Assert.Equal(6, collection.Count);
         }
 
         [Fact]

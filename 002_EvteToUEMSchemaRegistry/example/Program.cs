@@ -1,5 +1,6 @@
 // Given a schema URI and a JSON payload file: prints the schema, whether the payload is valid
-// against it, and round-trips the payload through EventProtocol in JSON and PROTOBUF.
+// against it, and round-trips a valid payload through EventProtocol in JSON and PROTOBUF. The exit
+// code is 1 for an invalid payload or when the library refuses the URI or the schema.
 using System;
 using System.IO;
 using System.Linq;
@@ -16,11 +17,25 @@ if (args.Length != 2)
 }
 
 var registry = new SchemaRegistry();
-Console.WriteLine(registry.GetSchema(args[0]));
-
 var payload = JObject.Parse(File.ReadAllText(args[1]));
-var isValid = registry.ResolveSchema(args[0]).IsJSonValid(payload);
+bool isValid;
+try
+{
+    Console.WriteLine(registry.GetSchema(args[0]));
+    isValid = registry.ResolveSchema(args[0]).IsJSonValid(payload);
+}
+catch (Exception ex) when (ex is SchemaRegistryException or InvalidOperationException)
+{
+    // An unknown URI, or a schema the validators don't support (a map).
+    Console.Error.WriteLine(ex.Message);
+    return 1;
+}
+
 Console.WriteLine($"valid: {isValid}");
+if (!isValid)
+{
+    return 1;
+}
 
 var type = typeof(AliasAttribute).Assembly.GetExportedTypes()
     .Single(t => t.GetCustomAttribute<AliasAttribute>()?.SchemaUri == args[0]);
@@ -35,4 +50,4 @@ foreach (var format in Enum.GetValues<EventProtocol.SupportedPayloadFormat>())
     Console.WriteLine($"{format}: {envelope.PayloadSchemaName}, {envelope.Payload.Length} bytes, round-trip equal: {JToken.DeepEquals(expected, JToken.FromObject(back))}");
 }
 
-return isValid ? 0 : 1;
+return 0;
