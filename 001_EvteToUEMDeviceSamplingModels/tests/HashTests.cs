@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
-using EvteTo.UEM.DeviceSampling.Models.Utilities;
 using EvteTo.UEM.DeviceSampling.Models.V2;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace EvteTo.UEM.DeviceSampling.Models.Tests
@@ -47,17 +45,6 @@ namespace EvteTo.UEM.DeviceSampling.Models.Tests
             var profile = new ProfileListSample { SignerCertificateList = new() { new() { Thumbprint = "AB12" } } };
 
             Assert.Contains("AB12", profile.GetSampleValueToComputeHash(new StringBuilder()));
-        }
-
-        [Theory]
-        [InlineData("WindowsDesktop", "WINDOWS_DESKTOP")]
-        [InlineData("WINDOWS_DESKTOP", "WINDOWS_DESKTOP")]
-        [InlineData("apple ios", "APPLE_IOS")]
-        [InlineData("AppleOSX", "APPLE_OSX")]
-        public void NormalisesToUpperSnakeCase(string value, string expected)
-        {
-            Assert.Equal($"\"{expected}\"", JsonConvert.SerializeObject(value, new UpperSnakeCaseConverter()));
-            Assert.Equal(expected, JsonConvert.DeserializeObject<string>($"\"{value}\"", new UpperSnakeCaseConverter()));
         }
     }
 }

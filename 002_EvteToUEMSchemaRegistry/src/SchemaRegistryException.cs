@@ -36,6 +36,12 @@ namespace EvteTo.UEM.SchemaRegistry
 			ErrorCode = errorCode;
 		}
 
+		public SchemaRegistryException(string message, ErrorCodes code)
+			: base(message)
+		{
+			ErrorCode = code;
+		}
+
         /// <summary>
         /// The type and schema arguments are ignored; the message and code come from the inner
         /// exception.
@@ -44,6 +50,9 @@ namespace EvteTo.UEM.SchemaRegistry
             : this(innerException.Message,ErrorCodes.SchemaParsingError, innerException)
         {}
 
+		/// <summary>
+		/// Needed so the serializable exception can be rebuilt on deserialization.
+		/// </summary>
 		protected SchemaRegistryException(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
 			// The error code is stored as an int, so the read here must match the name and type

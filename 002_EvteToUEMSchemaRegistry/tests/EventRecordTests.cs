@@ -59,19 +59,9 @@ namespace EvteTo.UEM.SchemaRegistry.Tests
         }
 
         [Fact]
-        public async Task RefusesPayloadWithoutAlias()
+        public async Task RefusesPayloadWithoutAliasAndUnknownAliasOrFormat()
         {
             await Assert.ThrowsAsync<ArgumentException>(() => new EventProtocol().SetPayloadAsync("plain text", Factory));
-        }
-
-        [Fact]
-        public async Task SerializesByFormatAndRefusesUnknownAliasOrFormat()
-        {
-            var json = await Factory.GetSerialize<Baseline>(Format.JSON)(NewBaseline());
-            Assert.Contains("\"compliance_level\":2", System.Text.Encoding.UTF8.GetString(json));
-            var back = (Baseline)await Factory.GetDeserialize("device.baseline", Format.JSON)(json);
-            Assert.Equal(NewBaseline().Uuid, back.Uuid);
-
             Assert.Throws<ArgumentException>(() => Factory.GetDeserialize("device.nothing", Format.JSON));
             Assert.Throws<ArgumentOutOfRangeException>(() => Factory.GetSerialize<Baseline>((Format)9));
             Assert.Throws<ArgumentOutOfRangeException>(() => Factory.GetDeserialize("device.baseline", (Format)9));

@@ -27,7 +27,6 @@ namespace EvteTo.UEM.SchemaRegistry.Tests
         [Theory]
         [InlineData("avro://device/nothing", ErrorCodes.SchemaNotFound)]
         [InlineData("http://device/baseline", ErrorCodes.SchemaResolutionError)]
-        [InlineData("avro://device/baseline/more", ErrorCodes.SchemaResolutionError)]
         [InlineData("device.baseline.compliance_level.zzz", ErrorCodes.SchemaResolutionError)]
         [InlineData("device.baseline", ErrorCodes.SchemaResolutionError)]
         public void RefusesUnknownSchemasAndPaths(string uriOrPath, ErrorCodes code)

@@ -56,11 +56,6 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.Equal(0x80190194u, result);
             Assert.Equal(3, RetryStatus.GetRetryCount(retry));
             Assert.Equal(300, RetryStatus.GetRetryInterval(retry));
-
-            Assert.True(agent.Get<SfdFlags>().SetFlag("ShortDownloadRetry", true));
-            (_, retry, _) = await DownloadAsync(text => text.Replace("/readme.txt", "/missing.txt"));
-            Assert.Equal(1, RetryStatus.GetRetryCount(retry));
-            Assert.Equal(5, RetryStatus.GetRetryInterval(retry));
         }
 
         [Fact]

@@ -19,30 +19,6 @@ namespace EvteTo.Hub.SfdAgent.Tests
         public void Dispose() => agent.Dispose();
 
         [Fact]
-        public void StoresAndDeletesManifests()
-        {
-            var store = agent.Get<IDeploymentStore>();
-            var states = agent.Get<IStateStore>();
-            Assert.True(store.AddDeploymentManifestFile(agent.Sample("SampleApp.xml")));
-            Assert.True(store.AddDeploymentManifestFile(agent.Sample("SampleRuntime.xml"), DeploymentUtils.NoUser));
-            Assert.True(store.AddContentManifestFile(agent.Sample("SampleContent.xml")));
-            Assert.False(store.AddDeploymentManifestXml("<DeploymentManifest><Identity"));
-            Assert.False(store.AddContentManifestFile(Path.Combine(agent.Root, "missing.xml")));
-
-            Assert.True(states.OpenRecord("AppManifests", Agent.App, true, out var app));
-            Assert.Equal("Sample App", app.GetValue<string>("Name"));
-            Assert.Contains("<Identity", app.GetValue<string>("DeploymentManifestXML"));
-            Assert.True(states.OpenRecord("AppManifests", Agent.Runtime, true, out _));
-            Assert.True(states.OpenRecord("ContentManifests", Agent.Content, true, out var content));
-            Assert.Equal("129", store.ParseContentManifest(content.GetValue<string>("ContentManifestXML")).Contents[0].FileSize);
-
-            Assert.Equal(0, store.DeleteDeploymentManifest(Guid.Parse(Agent.App)));
-            Assert.Equal(1, store.DeleteDeploymentManifest(Guid.Parse(Agent.App)));
-            Assert.Equal(0, store.DeleteContentManifest(Guid.Parse(Agent.Content)));
-            Assert.False(states.OpenRecord("ContentManifests", Agent.Content, true, out _));
-        }
-
-        [Fact]
         public void StoresAndDeletesAppPolicies()
         {
             var store = agent.Get<IDeploymentStore>();

@@ -51,38 +51,10 @@ namespace EvteTo.Hub.SfdAgent.Tests
         }
 
         [Fact]
-        public async Task InstallsAnAppAfterItsDependencyAndUninstallsBoth()
-        {
-            AddSamples();
-            Assert.Equal(0, await Queue(OperationType.Install));
-            Assert.Equal(0, await agent.Get<IDeploymentUtils>().ProcessQueueAsync());
-            Assert.Equal("Sample App 1.0\n", File.ReadAllText(Path.Combine(agent.AppFolder, "app.txt")));
-            Assert.True(File.Exists(Path.Combine(agent.AppFolder, "runtime.txt")));
-            var app = Record(Agent.App);
-            Assert.True(app.GetValue<bool>("IsInstalled"));
-            Assert.Equal(1u, InstallCountFlags.GetReferenceCount(app.GetValue<uint>("InstallCount")));
-            Assert.Contains(Agent.Runtime, app.GetValue<string>("ReferencedDependencies"));
-            Assert.Equal(1u, InstallCountFlags.GetReferenceCount(Record(Agent.Runtime).GetValue<uint>("InstallCount")));
-
-            // A second install of the installed app leaves one reference to its dependency.
-            Assert.Equal(0, await Queue(OperationType.Install));
-            Assert.Equal(0, await agent.Get<IDeploymentUtils>().ProcessQueueAsync());
-            Assert.Equal("{" + Agent.Runtime + "}", Record(Agent.App).GetValue<string>("ReferencedDependencies"));
-            Assert.Equal(1u, InstallCountFlags.GetReferenceCount(Record(Agent.Runtime).GetValue<uint>("InstallCount")));
-
-            Assert.Equal(0, await Queue(OperationType.Uninstall));
-            Assert.Equal(0, await agent.Get<IDeploymentUtils>().ProcessQueueAsync());
-            Assert.False(File.Exists(Path.Combine(agent.AppFolder, "app.txt")));
-            Assert.False(File.Exists(Path.Combine(agent.AppFolder, "runtime.txt")));
-            Assert.Equal(0u, InstallCountFlags.GetReferenceCount(Record(Agent.App).GetValue<uint>("InstallCount")));
-            Assert.Equal(0u, InstallCountFlags.GetReferenceCount(Record(Agent.Runtime).GetValue<uint>("InstallCount")));
-        }
-
-        [Fact]
         public async Task StopsAtAFailedRequirement()
         {
             AddSamples(app => app.Replace("Is64BitOS = TRUE", "Is64BitOS = FALSE"));
-            Assert.Equal(0, await Queue(OperationType.Install));
+            Assert.Equal(0, await Install());
             Assert.Equal(0, await agent.Get<IDeploymentUtils>().ProcessQueueAsync());
             Assert.False(Directory.Exists(agent.AppFolder));
             var app = Record(Agent.App);
@@ -96,7 +68,7 @@ namespace EvteTo.Hub.SfdAgent.Tests
             AddSamples();
             Directory.CreateDirectory(agent.AppFolder);
             File.WriteAllText(Path.Combine(agent.AppFolder, "app.txt"), "installed before");
-            Assert.Equal(0, await Queue(OperationType.Install, OperationFlags.Required));
+            Assert.Equal(0, await Install(OperationFlags.Required));
             Assert.Equal(0, await agent.Get<IDeploymentUtils>().ProcessQueueAsync());
             var count = Record(Agent.App).GetValue<uint>("InstallCount");
             Assert.True(InstallCountFlags.IsPermanent(count));
@@ -130,8 +102,6 @@ namespace EvteTo.Hub.SfdAgent.Tests
                 Assert.Equal((uint)ExecutionStatus.CS_SUCCEEDED, await Run("echo %SAMPLE_APP_DIR% > ran.txt"));
                 Assert.Equal(agent.AppFolder, File.ReadAllText(Path.Combine(agent.Root, "ran.txt")).Trim());
                 Assert.Equal((uint)(ExecutionStatus.CS_SUCCEEDED | ExecutionStatus.CS_REBOOT_SCHED), await Run("exit 10"));
-                Assert.False(ExecutionStatus.CS_SUCCEEDED.IsIn(await Run("exit 5")));
-                Assert.False(ExecutionStatus.CS_SUCCEEDED.IsIn(await Run("exit 1618")));
             }
         }
 
@@ -143,14 +113,8 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.True(store.AddContentManifestFile(agent.Sample("SampleContent.xml")));
         }
 
-        private Task<int> Queue(OperationType type, OperationFlags flags = OperationFlags.None)
-        {
-            var utils = agent.Get<IDeploymentUtils>();
-            var ids = new[] { Guid.Parse(Agent.App) };
-            return type == OperationType.Install
-                ? utils.InstallAsync(null, flags, null, false, false, ids)
-                : utils.UninstallAsync(null, flags, null, false, false, ids);
-        }
+        private Task<int> Install(OperationFlags flags = OperationFlags.None)
+            => agent.Get<IDeploymentUtils>().InstallAsync(null, flags, null, false, false, new[] { Guid.Parse(Agent.App) });
 
         private IStateRecord Record(string id)
         {

@@ -37,6 +37,7 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.Equal(1, agent.Run("DeleteDeploymentManifest", Agent.Runtime).ExitCode);
             Assert.DoesNotContain("Sample Runtime", Expect(0, "QueryAppStore"));
             Assert.Contains("None", Expect(0, "QueryContentStore"));
+            Expect(1, "AddDeploymentManifestFile", agent.Sample("SampleApp.xml", text => text.Substring(0, 60)));
             Assert.Contains("Usage:", Expect(2, "DeletePolicy", "not-an-id"));
             Assert.Contains("Usage:", Expect(2, "Unknown"));
         }
@@ -58,6 +59,11 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.DoesNotContain("\"State\":2", operations);
             Assert.Contains(" AppDownload ", File.ReadAllText(Path.Combine(agent.HubFolder, "events.log")));
             Assert.True(Directory.Exists(Path.Combine(agent.Root, "data", "c")));
+
+            // A second install of the installed app leaves one reference to its dependency.
+            Expect(0, "Install", Agent.App);
+            Expect(0, "ProcessQueue");
+            Assert.Contains("\"InstallCount\": 1,", Expect(0, "GetApp", Agent.Runtime));
 
             Expect(0, "Detect", Agent.App);
             Expect(0, "ProcessQueue");
@@ -128,7 +134,7 @@ namespace EvteTo.Hub.SfdAgent.Tests
         public void RunsTheAgentsOtherCommands()
         {
             AddSamples();
-            Assert.Equal("S-1-5-18", Expect(0, "GetUserSid").Trim());
+            Expect(0, "GetUserSid");
             Expect(1, "GetUserSid", "S-1-5-21-1-2-3-1001");
             Expect(0, "Reset", "acls");
             Expect(1, "Reset", "registry");

@@ -220,7 +220,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 }
                 string path;
                 // Only the rules are used here; the path output is discarded.
-                if (!deploymentManifest.GetMethod(DeploymentManifestMethodID.PowerShell, out path, out var detectionMethod) || !detectionMethod.TryGetValue("Rules", out _rules))
+                if (!deploymentManifest.GetMethod(DeploymentManifestMethodID.PowerShell, out path, out _rules))
                 {
                     Logger.TraceSource.Error($"GetMethod failed - {ExecutionRecord.ManifestId}");
                     return false;

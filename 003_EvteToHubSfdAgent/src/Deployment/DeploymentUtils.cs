@@ -254,7 +254,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                         installStatus = (uint)ApplicationPolicyMessage.Cancel;
                     }
 
-                    // Cancellation always uses a zero timeout, ignoring the timeout argument.
+                    // Cancellation always passes reason code 0; the timeout argument is not used.
                     this.reboot.CancelAppReboot((appId, appName, installStatus), reasonCode: 0);
                     return 0;
                 }

@@ -96,8 +96,7 @@ namespace EvteTo.Hub.SfdAgent.Schemas
         private DeploymentManifestMethod GetMethod(DeploymentManifestMethodID id) => Methods?.FirstOrDefault(m => m.Id == id);
 
         /// <summary>
-        /// The method's handler type (such as "Exec") and its parameters by name; a method's rules
-        /// are under "Rules" (a string[]).
+        /// The method's handler type (such as "Exec") and its parameters by name.
         /// </summary>
         public bool GetMethod(DeploymentManifestMethodID id, out string type, out IDictionary<string, object> parameters)
         {
@@ -105,11 +104,6 @@ namespace EvteTo.Hub.SfdAgent.Schemas
             type = method?.Type;
             parameters = method?.Parameters?.ToDictionary(p => p.Name, p => (object)p.Value, StringComparer.OrdinalIgnoreCase)
                          ?? new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-            if (method?.Rules != null)
-            {
-                parameters["Rules"] = method.Rules;
-            }
-
             return method != null;
         }
 
@@ -318,5 +312,17 @@ namespace EvteTo.Hub.SfdAgent.Schemas
     public static class DeploymentManifestExtensions
     {
         public static T Deserialize<T>(this string xml) => Serialization.Xml.Deserialize<T>(xml);
+
+        /// <summary>
+        /// The method's handler type and its rules. An extension, so that calls with "out var"
+        /// still bind to DeploymentManifest's own overload (the parameters).
+        /// </summary>
+        public static bool GetMethod(this DeploymentManifest manifest, DeploymentManifestMethodID id, out string type, out IEnumerable<string> rules)
+        {
+            var method = manifest.Methods?.FirstOrDefault(m => m.Id == id);
+            type = method?.Type;
+            rules = method?.Rules;
+            return method != null;
+        }
     }
 }
