@@ -93,7 +93,7 @@ namespace EvteTo.Hub.SfdAgent.Schemas
         /// </summary>
         public bool IsDetectionMethodCondition() => GetMethod(DeploymentManifestMethodID.PowerShell)?.Rules?.Length > 0;
 
-        private DeploymentManifestMethod GetMethod(DeploymentManifestMethodID id) => Methods?.FirstOrDefault(m => m.Id == id);
+        internal DeploymentManifestMethod GetMethod(DeploymentManifestMethodID id) => Methods?.FirstOrDefault(m => m.Id == id);
 
         /// <summary>
         /// The method's handler type (such as "Exec") and its parameters by name.
@@ -319,7 +319,7 @@ namespace EvteTo.Hub.SfdAgent.Schemas
         /// </summary>
         public static bool GetMethod(this DeploymentManifest manifest, DeploymentManifestMethodID id, out string type, out IEnumerable<string> rules)
         {
-            var method = manifest.Methods?.FirstOrDefault(m => m.Id == id);
+            var method = manifest.GetMethod(id);
             type = method?.Type;
             rules = method?.Rules;
             return method != null;
