@@ -11,8 +11,8 @@ namespace EvteTo.UEM.DeviceSampling.Models.Utilities
     {
         public override string ReadJson(JsonReader reader, Type objectType, string existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
-            // A JSON null makes reader.Value null, and ToString() on it then throws.
-            return reader.Value.ToString().ToSnakeCase(true);
+            // A JSON null makes reader.Value null, which is returned as null.
+            return reader.Value?.ToString().ToSnakeCase(true);
         }
 
         public override void WriteJson(JsonWriter writer, string value, JsonSerializer serializer)
