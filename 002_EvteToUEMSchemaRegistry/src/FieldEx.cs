@@ -52,9 +52,10 @@ namespace EvteTo.UEM.SchemaRegistry
 			}
 
 			// An unknown logical type name makes the value unassignable, even when the Avro type
-			// check passed; a known one replaces the Avro result with a token type match.
+			// check passed; a known one replaces the Avro result with a token type match, except
+			// for a null value, which keeps the Avro result.
 			return Enum.TryParse(uemLogicalTypeName, out UemLogicalType uemLogicalType)
-				? TypeMaps.UemLogicalToJsonTypeMap[uemLogicalType] == token.Type
+				? (token.Type == JTokenType.Null ? isAvroTypeValid : TypeMaps.UemLogicalToJsonTypeMap[uemLogicalType] == token.Type)
 				: false;
 		}
 	}
