@@ -40,7 +40,7 @@ namespace EvteTo.UEM.SchemaRegistry.JSON
             // Single objects are treated as an array with one item
             if (jToken.Type == ItemSchema.Tag.ToJTokenType())
             {
-                return true;
+                return ValidatorFactory.CreateValidator(ItemSchema).IsValid(jToken);
             }
 
             return false;
