@@ -59,6 +59,7 @@ namespace EvteTo.UEM.SchemaRegistry.Tests
             Assert.False(baseline.IsJSonValid(JObject.Parse("{'status_identifier':'s','uuid':'u','compliance_level':'high'}")));
             Assert.False(baseline.IsJSonValid(JObject.Parse("{'status_identifier':'s','uuid':'u','compliance_level':1,'non_compliant_policies':[{'policy_uuid':3}]}")));
             Assert.False(baseline.IsJSonValid(JObject.Parse("{'status_identifier':'s','uuid':'u','compliance_level':1,'non_compliant_policies':{'policy_uuid':3}}")));
+            Assert.True(registry.ResolveSchema("avro://device/gps").IsJSonValid(JObject.Parse("{'latitude':45,'longitude':7.5}")));
             Assert.Throws<System.ArgumentNullException>(() => baseline.IsJSonValid(null));
         }
 

@@ -24,7 +24,8 @@ namespace EvteTo.UEM.SchemaRegistry.JSON
             Ensure.That(jToken).IsNotNull();
 
             // Avro int and long both map to Integer, so range is not checked.
-            return jToken.Type == this.Type;
+            return jToken.Type == this.Type
+                || (this.Type == JTokenType.Float && jToken.Type == JTokenType.Integer);
         }
     }
 }
