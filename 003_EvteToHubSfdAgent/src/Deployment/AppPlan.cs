@@ -485,7 +485,7 @@ public abstract class AppPlan : ExecutionPlan
       }
 
       // Only dependencies that are AutoInstall or Fatal are counted. When one is found at or after
-      // the index, the method returns the input index, not that match.
+      // the index, the method returns the index of that match.
       int index = Array.FindIndex(
             dm.Dependencies,
             dependencyIndex,
@@ -496,8 +496,8 @@ public abstract class AppPlan : ExecutionPlan
          return (ushort)dm.GetDependencyCount();
       }
 
-      Logger.TraceSource.Information($"Iterating to next dependency index {dependencyIndex}");
-      return dependencyIndex;
+      Logger.TraceSource.Information($"Iterating to next dependency index {index}");
+      return (ushort)index;
    }
 
    private bool OnDownloadFailure(Guid dmId, uint status) {
