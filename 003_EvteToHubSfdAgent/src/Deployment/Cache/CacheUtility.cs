@@ -560,7 +560,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment.Cache
 
          var output = new List<ContentManifestContent>();
 
-         foreach (var content in manifest.Contents)
+         foreach (var content in manifest.Contents ?? Array.Empty<ContentManifestContent>())
          {
             if (string.IsNullOrEmpty(content.LocalName))
             {
