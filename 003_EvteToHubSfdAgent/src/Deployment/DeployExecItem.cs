@@ -47,8 +47,13 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         public DeployExecItem(IExecutionPlan executionPlan, ExecutionRecord executionRecord, ICacheUtility cacheUtility = null) : base(executionPlan, executionRecord)
         {
             // If no cache utility is supplied, a CacheUtility is built from the property values
-            // held at construction time.
-            this.deploymentCacheUtility = cacheUtility ?? new CacheUtility(this.DeploymentObjectCache, AccessControl, AppDataFolder);
+            // held when the cache is first needed.
+            this.deploymentCacheUtility = cacheUtility;
+        }
+
+        private ICacheUtility GetCacheUtility()
+        {
+            return deploymentCacheUtility ?? new CacheUtility(this.DeploymentObjectCache, AccessControl, AppDataFolder);
         }
 
         public override async Task RollbackAsync()
@@ -326,6 +331,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 // missing content manifest or an unparsable id stops here with false.
                 Guid content = default;
                 string cachePath;
+                var cacheUtility = GetCacheUtility();
                 if (!DeploymentObjectCache.GetDeploymentManifest(ExecutionRecord.ManifestId, out var deploymentManifest))
                 {
                     return false;
@@ -339,12 +345,12 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     Logger.TraceErr("GetDeploymentSID failed");
                     return false;
                 }
-                else if (!deploymentCacheUtility.CreateCache(content, deploymentUserSecurityIdentifier, out _))
+                else if (!cacheUtility.CreateCache(content, deploymentUserSecurityIdentifier, out _))
                 {
                     Logger.TraceErr("CreateCache failed");
                     return false;
                 }
-                else if (!deploymentCacheUtility.GetCache(content, out cachePath))
+                else if (!cacheUtility.GetCache(content, out cachePath))
                 {
                     Logger.TraceErr("GetCache failed");
                     return false;
