@@ -304,7 +304,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     bool hasDanglingDependency = true;
                     // referencedDependencies can still be null here when only the second branch of
                     // the condition held. The dangling walk below treats null as empty.
-                    Log(stateId, state.DeploymentId, "Dangling dependencies: " + string.Join(",", referencedDependencies));
+                    Log(stateId, state.DeploymentId, "Dangling dependencies: " + string.Join(",", referencedDependencies ?? Enumerable.Empty<Guid>()));
 
                     // The dangling cursor is stored through GetDependencyIndex and
                     // SetDependencyIndex keyed by the manifest's dependency count, so it is kept
@@ -677,12 +677,17 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             // ushort.MaxValue means "no dangling dependency chosen yet", so the walk starts at 0;
             // otherwise it advances by one. For example, MaxValue gives 0 and 2 gives 3.
             danglingIndex = (ushort) (dependencyIndex == ushort.MaxValue ? 0 : (dependencyIndex + 1));
-            // The walk stops at the end of the referenced list. It also stops at the first entry
-            // that is not dangling, because the return value below ends the caller's loop.
-            if (danglingIndex >= referencedDependencies.Count()) return false;
+            // The walk stops at the end of the referenced list. Entries that are not dangling
+            // are skipped.
+            while (danglingIndex < referencedDependencies.Count())
+            {
+                dependencyDmId = referencedDependencies.ElementAt(danglingIndex);
+                if (IsDependencyDangling(dm, dependencyDmId)) return true;
+                danglingIndex++;
+            }
 
-            dependencyDmId = referencedDependencies.ElementAt(danglingIndex);
-            return IsDependencyDangling(dm, dependencyDmId);
+            dependencyDmId = Guid.Empty;
+            return false;
         }
 
         bool IsExecutionAllowed(Guid dmId, bool isDependency)
