@@ -414,6 +414,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     : ExecutionGuids.DeployExecution;
 
                 execItem = ExecutionPlan.GetExecution(rec);
+                ((IDetectExecutionPlanItem)execItem).IsDetection = true;
 
                 // Only success counts as detected. The inner result and status codes are not used.
                 var (result, status, success) = await execItem.ExecuteAsync(CancellationToken).SuppressContextFlow();
