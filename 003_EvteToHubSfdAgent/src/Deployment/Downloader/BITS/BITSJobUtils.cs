@@ -58,6 +58,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment.Downloader.BITS
                             return false;
                         }
 
+                        bitsJobId = bitsJob.JobId;
                         isNewJob = true;
                     }
                 }
