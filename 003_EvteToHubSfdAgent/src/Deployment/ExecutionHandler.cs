@@ -31,6 +31,16 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             this.windowsIdentity = windowsIdentity;
         }
 
+        private static IntPtr CloseIfSet(IntPtr handle)
+        {
+            if (handle != IntPtr.Zero)
+            {
+                Kernel32.CloseHandle(handle);
+            }
+
+            return IntPtr.Zero;
+        }
+
         public async Task<(uint, uint)> RunAsync(PluginFlags flags, IDictionary<string, object> properties, IServiceProvider serviceProvider, CancellationToken cancellationToken)
         {
 
@@ -120,12 +130,16 @@ namespace EvteTo.Hub.SfdAgent.Deployment
 
             uint hr = 0;
             bool retry;
+            IntPtr hJob = IntPtr.Zero;
+            IntPtr hIoCmpPort = IntPtr.Zero;
             do
             {
                 retry = false;
+                hIoCmpPort = CloseIfSet(hIoCmpPort);
+                hJob = CloseIfSet(hJob);
 
                 // Create Job that will be used to terminate child processes
-                IntPtr hJob = Kernel32.CreateJobObject(null, null);
+                hJob = Kernel32.CreateJobObject(null, null);
                 if (hJob == IntPtr.Zero)
                 {
                     Logger.TraceSource.Error($"CreateJobObject failed err={Marshal.GetLastWin32Error()}");
@@ -135,7 +149,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 // A new completion port with one concurrent thread, not tied to any file. The job
                 // posts its notifications to it, and the completion key is set to the job handle
                 // so packets can be matched.
-                IntPtr hIoCmpPort = Kernel32.CreateIoCompletionPort(new IntPtr(-1), IntPtr.Zero, UIntPtr.Zero, 1);
+                hIoCmpPort = Kernel32.CreateIoCompletionPort(new IntPtr(-1), IntPtr.Zero, UIntPtr.Zero, 1);
                 if (hIoCmpPort == IntPtr.Zero)
                 {
                     Logger.TraceSource.Error($"CreateIoCompletionPort failed err={Marshal.GetLastWin32Error()}");
@@ -197,20 +211,22 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 logger.Log(LogLevelType.Debug, $"Working Directory '{execInfo.WorkingDirectory}'");
                 Logger.TraceSource.Information($"Running '{execInfo.CommandLine}', Working Directory '{execInfo.WorkingDirectory}'");
 
+                var pi = default(PROCESS_INFORMATION);
                 try
                 {
                     // The process is created suspended so it can be put into the job before any of
                     // its code runs. That way any child it starts is also inside the job and is
                     // tracked for the active-process-zero message and killed on job close.
                     var CreationFlags = (uint)(CREATE_FLAGS.CREATE_UNICODE_ENVIRONMENT | CREATE_FLAGS.CREATE_NEW_CONSOLE | CREATE_FLAGS.CREATE_SUSPENDED);
-                    var pi = default(PROCESS_INFORMATION);
                     var ok = AdvApi32.CreateProcessAsUser(userToken, null,
                         execInfo.CommandLine, null, null, false /* (bInheritHandles*/, CreationFlags, loadedUserEnvBlock, execInfo.WorkingDirectory,
                         siPopupProcessEnv, ref pi);
-                    // The token is closed as soon as CreateProcessAsUser returns. When no elevated
-                    // token was made, this is execInfo.Token itself, so a retry pass reuses a
-                    // closed handle.
-                    userToken?.Close();
+                    // An elevated token made for this pass is closed as soon as CreateProcessAsUser
+                    // returns. execInfo.Token stays open for a retry pass.
+                    if (userToken != execInfo.Token)
+                    {
+                        userToken?.Close();
+                    }
 
                     if (!ok)
                     {
@@ -238,6 +254,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     {
                         Logger.TraceSource.Error($"AssignProcessToJobObject failed, err={Marshal.GetLastWin32Error()}");
                         logger.Log(LogLevelType.Debug, $"Exec failed (internal), error {Marshal.GetLastWin32Error()}");
+                        Kernel32.TerminateProcess(hProcess, 0x80004005u);
                         break;
                     }
 
@@ -429,8 +446,17 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     logger.Log(LogLevelType.Debug, $"Exception creating process '{ex.Message}', {ex.HResult}");
                     Logger.TraceSource.Error($"Exception creating process {ex}");
                 }
+                finally
+                {
+                    CloseIfSet(pi.hThread);
+                    CloseIfSet(pi.hProcess);
+                }
             }
             while (retry);
+
+            hIoCmpPort = CloseIfSet(hIoCmpPort);
+            hJob = CloseIfSet(hJob);
+            execInfo.Token?.Close();
 
             // Reboot flags are only added after a success. ForceReboot schedules a reboot, and
             // PerformReboot adds CS_REBOOT_WAIT only when a reboot is scheduled, whether from
