@@ -525,8 +525,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                             continue;
                         }
 
-                        // Any other state, or a finished operation without pending sync flags,
-                        // blocks removal.
+                        // Any other state blocks removal; finished operations do not.
                         if ((state == ExecutionPlanState.Complete || state == ExecutionPlanState.Cancelled))
                         {
                             var flags = (OperationFlags)operationStore.GetValue("OperationFlags", 0u);
@@ -538,6 +537,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                                                    "But the hub agent is already uninstalled and sync cannot complete, do not block the uninstallation.");
                                 continue;
                             }
+
+                            continue;
                         }
 
                         isBlocked = true;
