@@ -586,7 +586,7 @@ this._characters = null;
 
 public bool IsIndexValid(int index)
 {
-return this._index < this._characters.Length - 1;
+return index >= 0 && index < this._characters.Length;
 }
 
 public bool PeekNext(out char ch)
