@@ -301,8 +301,13 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 return result;
             }
 
-            // Never returns 0 for distinct items, so two otherwise equal operations order by
-            // argument position and the comparison is not symmetric.
+            // Operations equal in state, creation time and suspended time compare as equal.
+            if (x.ExecutionState == y.ExecutionState &&
+                x.CreationTime == y.CreationTime &&
+                x.SuspendedTime == y.SuspendedTime)
+            {
+                return 0;
+            }
             if (x.ExecutionState <= y.ExecutionState && 
                 x.CreationTime >= y.CreationTime && 
                 x.SuspendedTime >= y.SuspendedTime)
@@ -329,7 +334,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             var c2Secheduling = op2.ExecutionStartTime <= now && now < op2.ExecutionEndTime;
             // Both open: the earlier end runs first (end 10:00 before 11:00); equal ends fall
             // through to the state rules. Neither open: the earlier start runs first, and equal
-            // starts fall through to the open checks below.
+            // starts fall through to the state rules.
             if (c1 && c2)
             {
                 if (!c1Secheduling && !c2Secheduling)
@@ -344,6 +349,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                         result = 1;
                         return true;
                     }
+
+                    return false;
                 }
                 if (c1Secheduling && c2Secheduling)
                 {
