@@ -461,7 +461,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                             return (true, executionPlan, context);
                         }
 
-                        nextWakeup = Math.Min(wakeup, nextWakeup);
+                        if (wakeup > 0) nextWakeup = nextWakeup < 0 ? wakeup : Math.Min(wakeup, nextWakeup);
                         if (isOperationPending2)
                         {
                             Logger.TraceSource.Information($"Wait for suspended operation {context.OperationId} to complete before processing other operations. WaitTime = {wakeup} ms");
@@ -477,7 +477,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                         Logger.TraceSource.Information($"Checking CanWait. App = {context?.ManifestId}");
                         // The sink may veto waiting. Returning false here hands the last inspected
                         // context back to the caller with no plan.
-                        if (!_eventSink.CanWait(context, ExecutionPlanEventId.Wait, wakeup))
+                        if (!_eventSink.CanWait(context, ExecutionPlanEventId.Wait, nextWakeup))
                         {
                             Logger.TraceSource.Information($"Returning FALSE, not waiting for {wakeup}ms. App = {context?.ManifestId}");
                             executionPlan = null;
@@ -493,12 +493,12 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     result = await waitHandles.Where(
                             e => e != null)
                         .ToArray()
-                        .WaitAnyAsync(wakeup)
+                        .WaitAnyAsync(nextWakeup)
                         .ConfigureAwait(false);
 
                     var resultMessage = result == WaitHandle.WaitTimeout ? "Timed out" : $"{result}";
                     Logger.TraceSource.Information("WaitForMultipleObjects returned: " + resultMessage);
-                } while (result != WaitHandle.WaitTimeout && result > 0);
+                } while (result == WaitHandle.WaitTimeout || result > 0);
             }
             catch (Exception exc)
             {
