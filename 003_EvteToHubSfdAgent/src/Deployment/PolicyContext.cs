@@ -66,7 +66,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
             }
         }
 
-        public PolicyOperations Operations => _record.GetValue("ServiceHours.Operations", PolicyOperations.None);
+        public PolicyOperations Operations => _record.GetValue("ServiceHours.Operations", default(PolicyOperations));
 
         public IEnumerable<Schedule> Schedules
         {

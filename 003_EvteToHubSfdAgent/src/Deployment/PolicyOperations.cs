@@ -8,7 +8,6 @@ namespace EvteTo.Hub.SfdAgent.Deployment
     [Flags]
     public enum PolicyOperations
     {
-        None = 0,
         Install = 1,
         Uninstall = 2,
     }
