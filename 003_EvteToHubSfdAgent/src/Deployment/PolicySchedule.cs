@@ -71,8 +71,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     // Find down the closest day of week
                     foreach (var day in daysOfWeek)
                     {
-                        // Takes the first configured day that is today or later in this week.
-                        if (day >= now.DayOfWeek)
+                        // Takes the first configured day later in this week, or today if its window has not ended.
+                        if (day > now.DayOfWeek || (day == now.DayOfWeek && eHour.Hours * 60 * 60 + eHour.Minutes * 60 + eHour.Seconds - (now.Hour * 60 * 60 + now.Minute * 60 + now.Second) >= 0))
                         {
                             dayOfWeek = day;
                             break;
