@@ -61,11 +61,17 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 if (context.SuspendState == PendingState.Reboot)
                 {
                     // A dependent operation reports a restart for its related manifest, taken from
-                    // the dependencies. FirstOrDefault gives null if none matches, and the next
-                    // line would then throw.
+                    // the dependencies. FirstOrDefault gives null if none matches, and such a
+                    // context is skipped.
                     IOperationContext appNeedingReboot = !context.RelatedManifestId.IsEmpty()
                         ? (IOperationContext)context.Dependencies.FirstOrDefault(x => x.ManifestId == context.RelatedManifestId)
                         : context;
+
+                    if (appNeedingReboot == null)
+                    {
+                        TraceSource.Warning($"{context.ManifestId} - Related manifest {context.RelatedManifestId} not found in dependencies.");
+                        continue;
+                    }
 
                     // A duplicate manifest id is counted once.
                     if (rebootStatusMap.TryAdd(appNeedingReboot.ManifestId, appNeedingReboot))
