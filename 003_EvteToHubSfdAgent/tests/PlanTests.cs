@@ -38,6 +38,8 @@ namespace EvteTo.Hub.SfdAgent.Tests
             }
 
             Assert.True(Evaluate("Channel = \"beta\" AND Build > 9"));
+            Assert.False(Evaluate("Channel = \"beta\" AND Build > 9 AND Build = 3"));
+            Assert.True(Evaluate("Build = 3 OR Build = 4 OR Build = 12"));
             Assert.True(Evaluate("AppVersion < \"10.0\""));
             Assert.True(Evaluate("Channel > \"alpha\" AND Channel < \"gamma\""));
             Assert.True(Evaluate("(Build < 5 OR Channel <> \"stable\") AND NOT Build = 3"));
@@ -45,6 +47,7 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.False(Evaluate("Channels CONTAINS LIST(\"beta\", \"alpha\")"));
             Assert.True(Evaluate("%SAMPLE_APP_DIR% = \"" + agent.AppFolder + "\" AND Is64BitOS = TRUE"));
             Assert.False(rules.EvaluateRule("(Build > 1", properties, out _));
+            Assert.False(rules.EvaluateRule("Build > 1)", properties, out _));
             Assert.False(rules.EvaluateRule("Missing = 1", properties, out _));
             Assert.False(rules.EvaluateRule("Build = LIST(1, 2)", properties, out _));
             Assert.Throws<ArgumentException>(() => rules.EvaluateRule("", properties, out _));

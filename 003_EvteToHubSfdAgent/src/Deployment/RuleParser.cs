@@ -81,9 +81,8 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            // Only one AND is consumed here. "a AND b AND c" parses as "a AND b", and the rest is
-            // left unparsed because Parse does not check for EndOfLine.
-            if (_currentToken.Type == TokenAndNodeType.OpAND)
+            // Every AND is consumed here, so "a AND b AND c" parses as "(a AND b) AND c".
+            while (_currentToken.Type == TokenAndNodeType.OpAND)
             {
                 if (!GetNextToken())
                 {
@@ -95,15 +94,15 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     return false;
                 }
 
-                if (!CreateNode(TokenAndNodeType.OpAND, leftNode, rightNode, out resultNode))
+                if (!CreateNode(TokenAndNodeType.OpAND, leftNode, rightNode, out var andNode))
                 {
                     return false;
                 }
+
+                leftNode = andNode;
             }
-            else
-            {
-                resultNode = leftNode;
-            }
+
+            resultNode = leftNode;
 
             return true;
         }
@@ -143,8 +142,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         {
             resultNode = null;
 
-            // A parenthesised group restarts at Expression, which is the only way to chain more
-            // than one AND or OR.
+            // A parenthesised group restarts at Expression.
             if (_currentToken.Type == TokenAndNodeType.OpeningParenthesis)
             {
                 if (!GetNextToken())
@@ -452,7 +450,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         }
 
         /// <summary>
-        /// OR has the lowest precedence, and only a single OR is consumed, the same as ORPart does
+        /// OR has the lowest precedence, and every OR is consumed, the same as ORPart does
         /// for AND.
         /// </summary>
         private bool Expression(out TreeNode resultNode)
@@ -464,7 +462,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            if (_currentToken.Type == TokenAndNodeType.OpOR)
+            while (_currentToken.Type == TokenAndNodeType.OpOR)
             {
                 if (!GetNextToken())
                 {
@@ -476,15 +474,15 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     return false;
                 }
 
-                if (!CreateNode(TokenAndNodeType.OpOR, leftNode, rightNode, out resultNode))
+                if (!CreateNode(TokenAndNodeType.OpOR, leftNode, rightNode, out var orNode))
                 {
                     return false;
                 }
+
+                leftNode = orNode;
             }
-            else
-            {
-                resultNode = leftNode;
-            }
+
+            resultNode = leftNode;
 
             return true;
         }
@@ -688,9 +686,20 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            // Anything left after the expression is ignored, so trailing text does not cause an
-            // error.
-            return Expression(out root);
+            // Anything left after the expression causes an error.
+            if (!Expression(out root))
+            {
+                return false;
+            }
+
+            if (_currentToken.Type != TokenAndNodeType.EndOfLine)
+            {
+                Error($"Unexpected token in rule string at index = {_characters.Index}.");
+                root = null;
+                return false;
+            }
+
+            return true;
         }
     }
 }
