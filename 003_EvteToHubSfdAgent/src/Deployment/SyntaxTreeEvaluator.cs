@@ -202,7 +202,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 }
 
                 // For cases where we have string "x" and int 3.
-                if (ObjectExtensions.TryCast(right, left.GetType(), ref right) == false)
+                if (left == null || ObjectExtensions.TryCast(right, left.GetType(), ref right) == false)
                 {
                     Logger.TraceSource.Information($"ChangeType from {right?.GetType()} to {left?.GetType()} failed");
                     result = false;
