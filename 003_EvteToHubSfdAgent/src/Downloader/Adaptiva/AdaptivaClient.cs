@@ -139,10 +139,10 @@ namespace EvteTo.Hub.SfdAgent.Downloader.Adaptiva
             adaptivaClientPath = adaptivaClientPath.Trim('"');
 
             // Adaptiva client will be 64bit, but our SFD might be 32
-            if (Environment.Is64BitOperatingSystem)
+            if (Environment.Is64BitProcess)
             {
-                // The DLL is chosen by the OS bitness, not this process's bitness. A 32-bit
-                // process on a 64-bit OS would still get the x64 path here.
+                // The DLL is chosen by this process's bitness, not the OS bitness. A 32-bit
+                // process on a 64-bit OS gets the x86 path.
                 apiFoundryDllPath =  Path.Combine(adaptivaClientPath, "bin\\x64\\AdaptivaApiFoundry.dll");
             }
             else
