@@ -183,10 +183,10 @@ namespace EvteTo.Hub.SfdAgent.Downloader.BITS
                         return (uint)jobError;
                   } else if (state == BG_JOB_STATE.BG_JOB_STATE_TRANSFERRED) {
                      // The job must be completed before the downloaded files appear under their
-                     // local names. A failure here is logged, but the method still reports
-                     // success.
+                     // local names. A failure here is logged and reported as an error.
                      if (!Complete()) {
                         Logger.TraceSource.Warning($"{JobId} - Complete failed.");
+                        return BITS_ERROR;
                      }
 
                      Logger.TraceSource.Information($"[{timer.Elapsed.TotalMilliseconds}] Download job completed.");
