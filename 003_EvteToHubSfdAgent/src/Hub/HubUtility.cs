@@ -505,6 +505,8 @@ public class HubUtility
         // One sequence id is shared by the app, the operation, and every dependency pushed in this
         // pass.
         var sequenceId = this.GenerateNewSequenceId();
+        var appOperationPending = context.OperationFlags.HasFlag(OperationFlags.SyncAppOperationPending);
+        var appDataPending = context.OperationFlags.HasFlag(OperationFlags.SyncAppDataPending);
 
         if (context.OperationFlags.HasFlag(OperationFlags.SyncAppOperationPending)
             && await this.SendOperationUpdateAsync(
@@ -533,14 +535,14 @@ public class HubUtility
 
             // Dependencies are synced regardless of whether the parent's sends failed. A single
             // failure anywhere makes the whole pass return false.
-            if (context.OperationFlags.HasFlag(OperationFlags.SyncAppOperationPending)
+            if (appOperationPending
                 && await this.SendOperationUpdateAsync(manifestContext.ManifestId, context, currentStatus, dependencyOperationId, sequenceId).SuppressContextFlow() == false)
             {
                 Logger.TraceSource.Error($"{appId} - {operationId} Dependency {manifestContext.ManifestId} SendOperationUpdateAsync Failed!");
                 updateSuccess = false;
             }
 
-            if (context.OperationFlags.HasFlag(OperationFlags.SyncAppDataPending)
+            if (appDataPending
                 && await this.SendAppsUpdateAsync(manifestContext.ManifestId, context, sequenceId).SuppressContextFlow() == false)
             {
                 Logger.TraceSource.Error($"{appId} - {operationId} Dependency {manifestContext.ManifestId} SendAppsUpdate Failed!");
