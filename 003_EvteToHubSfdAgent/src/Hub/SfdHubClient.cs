@@ -210,11 +210,15 @@ namespace EvteTo.Hub.SfdAgent.Hub
             // Set before the early return, so Started is true even when the client was already
             // connected.
             Started = true;
-            cancellation = new CancellationTokenSource();
+            if (cancellation is null || cancellation.IsCancellationRequested)
+            {
+                cancellation?.Dispose();
+                cancellation = new CancellationTokenSource();
+            }
             TraceSource.Information($"{Utils.GetCurrentMethod()} | Started: {((IStoppable)Client).Started}, ConnectionState: {Client.ConnectionState}, Connection Helper Started: {connectionHelper != null}");
 
             // Already connected: no semaphore, mutex or helper work is done, and the cancellation
-            // source is still replaced.
+            // source is replaced only if it was cancelled.
             if (Client.ConnectionState == HostConnectionState.Connected)
             {
                 return Client;
