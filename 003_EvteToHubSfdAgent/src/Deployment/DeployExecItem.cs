@@ -71,7 +71,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
         {
             try
             {
-                // HubIII-365 - rollback potentially unclean execution on restart
+                // Rollback potentially unclean execution on restart
                 var tempFolder = string.Empty;
                 if (!this.AppDataFolder.GetPath(Common.SfdConstants.Folder.Temp, true, out tempFolder))
                 {

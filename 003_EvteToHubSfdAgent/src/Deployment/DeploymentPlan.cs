@@ -270,7 +270,6 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                                 break;
                             case State.COMPLETED:
                                 Log(stateId, state.DeploymentId, $"DEPEND({state.DependencyIndex}): Dependency {(isAutoInstall? "completed":"detected")} successfully.");
-                                // Fix APP-26428
                                 state.DependencyDeploymentId = Guid.Empty;
                                 break;
                             case State.ACTIVE:
@@ -281,7 +280,6 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                         }
                     }
 
-                    // Fix APP-26428
                     state.DependencyDeploymentId = Guid.Empty;
                     state.DependencyState = (uint)State.IDLE;
                     state.DependencyIndex = NextDependency(dm, state.DependencyIndex);
@@ -360,7 +358,6 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                                 break;
                         }
 
-                        // Fix APP-26428
                         state.DependencyDeploymentId = Guid.Empty;
                         state.DependencyState = (uint)State.IDLE;
                         hasDanglingDependency =

@@ -402,7 +402,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                 return true;
             }
         }
-#region MAC-387839 Hidden app check due to app is being deployed
+#region Hidden app check due to app is being deployed
         /// <summary>
         /// Get application metadata from operation queue indetermine if the deployment is ongoing
         /// </summary>
