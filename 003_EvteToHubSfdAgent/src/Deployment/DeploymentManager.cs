@@ -165,10 +165,9 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     // fresh rather than values cached by the previous plan.
                     deploymentObjectCache.ClearCache();
 
-                    // The name "reveived" is kept as it stands. When it is false the queue is
-                    // empty and the run ends successfully.
-                    var (reveived, executionPlan, context) = await GetNextOperationAsync().ConfigureAwait(false);
-                    if (!reveived) { Diagnostics.Logger.TraceSource.Information($"No Next Operation!"); return true; }
+                    // When nothing is received the queue is empty and the run ends successfully.
+                    var (received, executionPlan, context) = await GetNextOperationAsync().ConfigureAwait(false);
+                    if (!received) { Diagnostics.Logger.TraceSource.Information($"No Next Operation!"); return true; }
                     // The context must be in the map before ResumeAsync and RunAsync. The engine's
                     // callbacks look it up from the plan, and a missing entry makes them do
                     // nothing.
