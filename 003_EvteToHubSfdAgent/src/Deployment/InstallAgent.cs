@@ -535,7 +535,6 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                             {
                                 Logger.TraceSource.Warning($"Operation {operationStore.Name} is complete and is waiting to sync the data." +
                                                    "But the hub agent is already uninstalled and sync cannot complete, do not block the uninstallation.");
-                                continue;
                             }
 
                             continue;

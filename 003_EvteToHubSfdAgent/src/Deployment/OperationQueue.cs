@@ -479,13 +479,13 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                         // context back to the caller with no plan.
                         if (!_eventSink.CanWait(context, ExecutionPlanEventId.Wait, nextWakeup))
                         {
-                            Logger.TraceSource.Information($"Returning FALSE, not waiting for {wakeup}ms. App = {context?.ManifestId}");
+                            Logger.TraceSource.Information($"Returning FALSE, not waiting for {nextWakeup}ms. App = {context?.ManifestId}");
                             executionPlan = null;
                             return (false, executionPlan, context);
                         }
                     }
 
-                    Logger.TraceSource.Information($"Waiting for sync event or until {wakeup}ms have elapsed. App = {context?.ManifestId}");
+                    Logger.TraceSource.Information($"Waiting for sync event or until {nextWakeup}ms have elapsed. App = {context?.ManifestId}");
                     WaitHandle[] waitHandles =
                     [
                         GetQuitEvent(), SfdFlags.HasFlag("DisableDeploymentQueue") ? null : GetSyncEvent()

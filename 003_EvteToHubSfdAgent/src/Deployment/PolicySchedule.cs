@@ -67,12 +67,13 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                     Array.Sort(daysOfWeek);
 
                     var dayOfWeek = daysOfWeek[0];
+                    var todaysWindowEnded = eHour.Hours * 60 * 60 + eHour.Minutes * 60 + eHour.Seconds - (now.Hour * 60 * 60 + now.Minute * 60 + now.Second) < 0;
 
                     // Find down the closest day of week
                     foreach (var day in daysOfWeek)
                     {
                         // Takes the first configured day later in this week, or today if its window has not ended.
-                        if (day > now.DayOfWeek || (day == now.DayOfWeek && eHour.Hours * 60 * 60 + eHour.Minutes * 60 + eHour.Seconds - (now.Hour * 60 * 60 + now.Minute * 60 + now.Second) >= 0))
+                        if (day > now.DayOfWeek || (day == now.DayOfWeek && !todaysWindowEnded))
                         {
                             dayOfWeek = day;
                             break;
@@ -88,7 +89,7 @@ namespace EvteTo.Hub.SfdAgent.Deployment
                         deltaDays = dayOfWeek - now.DayOfWeek;
 
                         // If already passed Ending -> Forward Same to next week
-                        if (deltaDays == 0 && eHour.Hours * 60 * 60 + eHour.Minutes * 60 + eHour.Seconds - (now.Hour * 60 * 60 + now.Minute * 60 + now.Second) < 0)
+                        if (deltaDays == 0 && todaysWindowEnded)
                         {
                             deltaDays = sundayDayOfWeek;
                         }

@@ -508,7 +508,7 @@ public class HubUtility
         var appOperationPending = context.OperationFlags.HasFlag(OperationFlags.SyncAppOperationPending);
         var appDataPending = context.OperationFlags.HasFlag(OperationFlags.SyncAppDataPending);
 
-        if (context.OperationFlags.HasFlag(OperationFlags.SyncAppOperationPending)
+        if (appOperationPending
             && await this.SendOperationUpdateAsync(
                     appId,
                     context,
@@ -521,7 +521,7 @@ public class HubUtility
         }
 
         // parent operation context and pending app info and is subscribed -> always synch
-        if (context.OperationFlags.HasFlag(OperationFlags.SyncAppDataPending)
+        if (appDataPending
             && await this.SendAppsUpdateAsync(appId, context, sequenceId).ConfigureAwait(false) == false)
         {
             Logger.TraceSource.Error($"{appId} - {operationId} SendAppsUpdate Failed!");
