@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using EvteTo.UEM.DeviceSampling.Models.V2;
+using EvteTo.UEM.DeviceSampling.Models.V2.Workflow;
 using Xunit;
 
 namespace EvteTo.UEM.DeviceSampling.Models.Tests
@@ -45,6 +46,16 @@ namespace EvteTo.UEM.DeviceSampling.Models.Tests
             var profile = new ProfileListSample { SignerCertificateList = new() { new() { Thumbprint = "AB12" } } };
 
             Assert.Contains("AB12", profile.GetSampleValueToComputeHash(new StringBuilder()));
+        }
+
+        [Fact]
+        public void HashCoversSensorValueAndWorkflowOperation()
+        {
+            static SensorListSample Sensor(string value) => new() { Sensors = new() { new() { Name = "t", Value = new() { Name = "t", Value = value } } } };
+            static WorkflowStatusMessageSample Workflow(string operation) => new() { WorkflowStatuses = new() { new() { Status = "done", Operation = operation } } };
+
+            Assert.NotEqual(Sensor("21").GetSampleValueToComputeHash(new StringBuilder()), Sensor("35").GetSampleValueToComputeHash(new StringBuilder()));
+            Assert.NotEqual(Workflow("install").GetSampleValueToComputeHash(new StringBuilder()), Workflow("remove").GetSampleValueToComputeHash(new StringBuilder()));
         }
     }
 }

@@ -51,6 +51,7 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2
                         stringBuilder.Append(val.Value.Uuid);
                         stringBuilder.Append(val.Value.Operation);
                         stringBuilder.Append(val.Value.Id);
+                        stringBuilder.Append(val.Value.Value);
                     }
                 }
             }

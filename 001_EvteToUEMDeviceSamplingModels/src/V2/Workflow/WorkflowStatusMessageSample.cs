@@ -52,9 +52,8 @@ namespace EvteTo.UEM.DeviceSampling.Models.V2.Workflow
                             }
                         }
                     }
-                    // Operation is appended only when Steps is non-null.
-                    stringBuilder.Append(status.Operation);
                 }
+                stringBuilder.Append(status.Operation);
             }
             return stringBuilder.ToString();
         }
