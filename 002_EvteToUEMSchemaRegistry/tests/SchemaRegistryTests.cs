@@ -60,6 +60,9 @@ namespace EvteTo.UEM.SchemaRegistry.Tests
             Assert.False(baseline.IsJSonValid(JObject.Parse("{'status_identifier':'s','uuid':'u','compliance_level':1,'non_compliant_policies':[{'policy_uuid':3}]}")));
             Assert.False(baseline.IsJSonValid(JObject.Parse("{'status_identifier':'s','uuid':'u','compliance_level':1,'non_compliant_policies':{'policy_uuid':3}}")));
             Assert.True(registry.ResolveSchema("avro://device/gps").IsJSonValid(JObject.Parse("{'latitude':45,'longitude':7.5}")));
+            var cell = JObject.Parse("{'apn':'UNKNOWN','phone_number':'+15550100'}");
+            Assert.True(registry.ResolveSchema("avro://device/cell_information").IsJSonValid(cell));
+            Assert.Equal("+15550100", cell.ToObject<V1.Device.CellInformation>().PhoneNumber);
             Assert.Throws<System.ArgumentNullException>(() => baseline.IsJSonValid(null));
         }
 

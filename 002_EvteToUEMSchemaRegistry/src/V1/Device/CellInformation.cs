@@ -97,13 +97,13 @@ namespace EvteTo.UEM.SchemaRegistry.V1.Device
 		public bool? IsPersonalHotspotEnabled { get; set; } = default;
 
 		/// <summary>
-		/// This is a nullable bool while ServiceSubscription.PhoneNumber is a string; changing
-		/// either type alters the JSON and protobuf wire shape for that field.
+		/// A string, as ServiceSubscription.PhoneNumber is; changing either type alters the JSON and
+		/// protobuf wire shape for that field.
 		/// </summary>
 		[Alias("phone_number")]
 		[ProtoMember(16, Name = @"phone_number")]
 		[JsonProperty("phone_number", Required = Required.Default)]
-		public bool? PhoneNumber { get; set; } = default;
+		public string? PhoneNumber { get; set; } = default;
 
 		[Alias("slot")]
 		[ProtoMember(17, Name = @"slot")]
