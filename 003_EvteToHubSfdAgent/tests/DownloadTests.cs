@@ -11,6 +11,7 @@ using EvteTo.Hub.SfdAgent.Configuration;
 using EvteTo.Hub.SfdAgent.Deployment;
 using EvteTo.Hub.SfdAgent.Deployment.Cache;
 using EvteTo.Hub.SfdAgent.Downloader;
+using EvteTo.Hub.SfdAgent.Downloader.Adaptiva;
 using EvteTo.Hub.SfdAgent.Schemas;
 using Xunit;
 
@@ -78,7 +79,19 @@ namespace EvteTo.Hub.SfdAgent.Tests
             Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(folder), "outside.txt")));
         }
 
-        private async Task<(uint Result, uint Retry, List<Tuple<Guid, long, long>> Progress)> DownloadAsync(Func<string, string> changeManifest)
+        [Fact]
+        public async Task StopsAStalledPeerDownloadWhenCancelled()
+        {
+            var peer = new StalledPeer();
+            var contentDownloader = new ContentDownloader(peer, agent.Get<ICacheUtility>(), agent.Get<IStateStore>(), null, null);
+            var download = DownloadAsync(text => text.Replace("\"CDN\"", "\"P2P\""), contentDownloader, new CancellationTokenSource(500).Token);
+
+            Assert.Same(download, await Task.WhenAny(download, Task.Delay(10000)));
+            Assert.Equal(0x80004005u, (await download).Result);
+            Assert.Equal(2, peer.Cancelled.Count);
+        }
+
+        private async Task<(uint Result, uint Retry, List<Tuple<Guid, long, long>> Progress)> DownloadAsync(Func<string, string> changeManifest, ContentDownloader contentDownloader = null, CancellationToken cancellationToken = default)
         {
             var store = agent.Get<IDeploymentStore>();
             Assert.True(store.AddContentManifestFile(agent.Sample("SampleContent.xml", changeManifest)));
@@ -87,8 +100,8 @@ namespace EvteTo.Hub.SfdAgent.Tests
             agent.Get<IDeploymentObjectCache>().ClearCache();
 
             var services = new Services();
-            Assert.True(agent.Get<ContentDownloader>().ResolveDownloader(services, out var downloader));
-            var (result, retry) = await downloader.DownloadAsync(manifest, services, CancellationToken.None);
+            Assert.True((contentDownloader ?? agent.Get<ContentDownloader>()).ResolveDownloader(services, out var downloader));
+            var (result, retry) = await downloader.DownloadAsync(manifest, services, cancellationToken);
             return (result, retry, services.Progress);
         }
 
@@ -104,6 +117,47 @@ namespace EvteTo.Hub.SfdAgent.Tests
 
             public void OnDownloadProgress(Guid contentId, long bytesTransferred, long bytesTotal, SourceType sourceType, string sourceUrl)
                 => Progress.Add(Tuple.Create(contentId, bytesTransferred, bytesTotal));
+        }
+
+        /// <summary>
+        /// A peer client that takes every download and never finishes one.
+        /// </summary>
+        private sealed class StalledPeer : IAdaptivaClient
+        {
+            public List<string> Cancelled { get; } = new List<string>();
+
+            public bool IsActive() => true;
+
+            public bool ContentDownload(string contentId, string fileName, string cacheFolder, string sha256, bool fallbackToCdn, IEnumerable<string> cdnUrls, out ExecutionResult result) => Answer(out result);
+
+            public bool GetContentDownloadStatus(string contentId, string sessionId, out ExecutionResult result) => Answer(out result);
+
+            public bool CancelContentDownload(string contentId, string sessionId, out ExecutionResult result)
+            {
+                lock (Cancelled) Cancelled.Add(contentId);
+                return Answer(out result);
+            }
+
+            private static bool Answer(out ExecutionResult result)
+            {
+                result = new ExecutionResult { ResultBoolean = true, ResultArrayOfWholeNumbers = new long[3], ResultArrayOfBoolean = new bool[2] };
+                return true;
+            }
+
+            public bool ActivateClient(bool activate, out ExecutionResult result) => throw new NotSupportedException();
+            public bool AdaptivaGetClientType(out ExecutionResult result) => throw new NotSupportedException();
+            public bool AdaptivaSetClientType(string clientType, out ExecutionResult result) => throw new NotSupportedException();
+            public bool ApiExecute(string workflowNameOrId, IEnumerable<string> paramNameValues, out ExecutionResult result) => throw new NotSupportedException();
+            public bool ChangeServerBinding(string serverBinding, out ExecutionResult result) => throw new NotSupportedException();
+            public bool FreeExecutionResult(IntPtr handle) => throw new NotSupportedException();
+            public bool GetAdaptivaApiFoundryDllPath(out string apiFoundryDllPath) => throw new NotSupportedException();
+            public bool GetClientActivationStatus(out ExecutionResult result) => throw new NotSupportedException();
+            public bool GetClientRegistryKey(out Microsoft.Win32.RegistryKey key, bool expectPresent = true) => throw new NotSupportedException();
+            public bool GetClientType(out ExecutionResult result) => throw new NotSupportedException();
+            public bool GetClientVersion(out ExecutionResult result) => throw new NotSupportedException();
+            public bool LoadAdaptivaClientApi() => throw new NotSupportedException();
+            public bool ReadAdaptivaInstallDirFromReg(out string installDir) => throw new NotSupportedException();
+            public void SetApiTimeout(int timeout) => throw new NotSupportedException();
         }
     }
 }

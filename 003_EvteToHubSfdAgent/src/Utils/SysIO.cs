@@ -25,7 +25,8 @@ namespace EvteTo.Hub.SfdAgent.Utils
 
         /// <summary>
         /// Retries deletion every 20 ms until timeout milliseconds have passed; timeout 0 allows
-        /// one attempt. A missing file counts as success, access denied fails at once.
+        /// one attempt. A missing file counts as success; access denied, as for a read-only file, is
+        /// retried like any other failure.
         /// </summary>
         public static async Task<bool> DeleteFileAsync(string path, int timeout = 0)
         {
@@ -57,7 +58,6 @@ namespace EvteTo.Hub.SfdAgent.Utils
                     catch (UnauthorizedAccessException)
                     {
                         Logger.TraceSource.Error($@"UnauthorizedAccessException ""{path}"".");
-                        return false;
                     }
                     catch (FileNotFoundException)
                     {

@@ -87,9 +87,8 @@ namespace EvteTo.Hub.SfdAgent.Downloader.Adaptiva
                 contents = contentManifest.Contents;
             }
 
-            // The method's cancellationToken is not passed on; the polling loop stops only when
-            // this instance's own token source is cancelled.
-            if (await DownloadAsync(cmId, contents, logger, progressCallback, _cancellationTokenSource.Token).SuppressContextFlow()) {
+            // The caller's token stops the status polling loop.
+            if (await DownloadAsync(cmId, contents, logger, progressCallback, cancellationToken).SuppressContextFlow()) {
                 logger.Log(ILogger.TRACE, "Download completed successfully.");
                 return ((uint)HRESULT.S_OK, retryInfo);
             }
