@@ -2,7 +2,8 @@
 // here): a managed implementation of the manager, job, file and error members that the agent's
 // BITSManager, BITSJob and BITSJobUtils call. Jobs live in this process; a transfer copies each
 // file's remote URL (file:// or http://) to a temporary file beside its local name, and Complete
-// moves it to the local name.
+// moves it to the local name. The other slots that the interop interfaces declare only for their
+// native layout throw NotSupportedException.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -311,6 +312,22 @@ namespace BITSReference1_5
                 file.Transferred = true;
             }
         }
+
+        void IBackgroundCopyJob.AddFileSet(uint cFileCount, IntPtr pFileSet) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetType(out BG_JOB_TYPE pVal) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetTimes(IntPtr pVal) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetOwner(out string pVal) => throw new NotSupportedException();
+        void IBackgroundCopyJob.SetDisplayName(string Val) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetDisplayName(out string pVal) => throw new NotSupportedException();
+        void IBackgroundCopyJob.SetDescription(string Val) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetDescription(out string pVal) => throw new NotSupportedException();
+        void IBackgroundCopyJob.SetNotifyFlags(uint Val) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetNotifyFlags(out uint pVal) => throw new NotSupportedException();
+        void IBackgroundCopyJob.SetNotifyInterface(object Val) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetNotifyInterface(out object pVal) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetMinimumRetryDelay(out uint Seconds) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetNoProgressTimeout(out uint Seconds) => throw new NotSupportedException();
+        void IBackgroundCopyJob.GetErrorCount(out uint Errors) => throw new NotSupportedException();
     }
 
     internal class BackgroundCopyFile : IBackgroundCopyFile4
@@ -352,6 +369,12 @@ namespace BITSReference1_5
             pFromOrigin = BytesTransferred;
             pFromPeers = 0;
         }
+
+        public void GetProgress(IntPtr pVal) => throw new NotSupportedException();
+        public void GetFileRanges(out uint RangeCount, out IntPtr Ranges) => throw new NotSupportedException();
+        public void GetTemporaryName(out string pFilename) => throw new NotSupportedException();
+        public void SetValidationState(int state) => throw new NotSupportedException();
+        public void GetValidationState(out int pState) => throw new NotSupportedException();
     }
 
     internal class EnumBackgroundCopyFiles : IEnumBackgroundCopyFiles
@@ -368,6 +391,10 @@ namespace BITSReference1_5
         }
 
         public void GetCount(out uint puCount) => puCount = (uint)files.Length;
+
+        void IEnumBackgroundCopyFiles.Skip(uint celt) => throw new NotSupportedException();
+        void IEnumBackgroundCopyFiles.Reset() => throw new NotSupportedException();
+        void IEnumBackgroundCopyFiles.Clone(out IEnumBackgroundCopyFiles ppenum) => throw new NotSupportedException();
     }
 
     internal class BackgroundCopyError : IBackgroundCopyError

@@ -45,12 +45,15 @@ namespace BITSReference1_5
 
 
     /// <summary>
-    /// Slot order here mirrors the native job interface; inserting a method shifts every later call
-    /// onto a different native entry.
+    /// Slot order here mirrors the native job interface, up to the last slot called; a slot that is
+    /// not called is still declared, with pointers as IntPtr, as leaving one out shifts every later
+    /// call onto a different native entry.
     /// </summary>
     [ComImport, Guid("37668D37-507E-4160-9316-26306D150B12"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier]
     public interface IBackgroundCopyJob
     {
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void AddFileSet([In] uint cFileCount, [In] IntPtr pFileSet);
         [MethodImpl(MethodImplOptions.InternalCall)]
         void AddFile([In, MarshalAs(UnmanagedType.LPWStr)] string RemoteUrl, [In, MarshalAs(UnmanagedType.LPWStr)] string LocalName);
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -70,22 +73,50 @@ namespace BITSReference1_5
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetId(out GUID pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetType(out BG_JOB_TYPE pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
         void GetProgress(out _BG_JOB_PROGRESS pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetTimes([In] IntPtr pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetState(out BG_JOB_STATE pVal);
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetError([MarshalAs(UnmanagedType.Interface)] out IBackgroundCopyError ppError);
         [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetOwner([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetDisplayName([In, MarshalAs(UnmanagedType.LPWStr)] string Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetDisplayName([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetDescription([In, MarshalAs(UnmanagedType.LPWStr)] string Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetDescription([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
         void SetPriority([In] BG_JOB_PRIORITY Val);
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetPriority(out BG_JOB_PRIORITY pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetNotifyFlags([In] uint Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetNotifyFlags(out uint pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetNotifyInterface([In, MarshalAs(UnmanagedType.IUnknown)] object Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetNotifyInterface([MarshalAs(UnmanagedType.IUnknown)] out object pVal);
         /// <summary>
         /// Both delays are in seconds, as the parameter names state.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
         void SetMinimumRetryDelay([In] uint Seconds);
         [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetMinimumRetryDelay(out uint Seconds);
+        [MethodImpl(MethodImplOptions.InternalCall)]
         void SetNoProgressTimeout([In] uint Seconds);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetNoProgressTimeout(out uint Seconds);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetErrorCount(out uint Errors);
         [MethodImpl(MethodImplOptions.InternalCall)]
         void SetProxySettings([In] BG_JOB_PROXY_USAGE ProxyUsage, [In, MarshalAs(UnmanagedType.LPWStr)] string ProxyList, [In, MarshalAs(UnmanagedType.LPWStr)] string ProxyBypassList);
     }
@@ -117,6 +148,12 @@ namespace BITSReference1_5
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Next([In] uint celt, [MarshalAs(UnmanagedType.Interface)] out IBackgroundCopyFile rgelt, [In, Out] ref uint pceltFetched);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void Skip([In] uint celt);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void Reset();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void Clone([MarshalAs(UnmanagedType.Interface)] out IEnumBackgroundCopyFiles ppenum);
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetCount(out uint puCount);
     }

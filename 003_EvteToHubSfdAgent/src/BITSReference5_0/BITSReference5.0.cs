@@ -30,8 +30,8 @@ namespace BITSReference5_0
 
 
     /// <summary>
-    /// SetPriority is redeclared so the member exists on this interface type; SetProperty follows
-    /// it in slot order.
+    /// Every inherited method is redeclared in native slot order (a pointer that nothing reads
+    /// passes as IntPtr), so that SetPriority and SetProperty land in their vtable slots.
     /// </summary>
     [ComImport, Guid("E847030C-BBBA-4657-AF6D-484AA42BF1FE"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IBackgroundCopyJob5 : IBackgroundCopyJob4
@@ -39,7 +39,105 @@ namespace BITSReference5_0
         #region Inherited Interface Methods
 
         [MethodImpl(MethodImplOptions.InternalCall)]
+        void AddFileSet([In] uint cFileCount, [In] IntPtr pFileSet);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void AddFile([In, MarshalAs(UnmanagedType.LPWStr)] string RemoteUrl, [In, MarshalAs(UnmanagedType.LPWStr)] string LocalName);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void EnumFiles([MarshalAs(UnmanagedType.Interface)] out IEnumBackgroundCopyFiles pEnum);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void Suspend();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void Resume();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void Cancel();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void Complete();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetId(out GUID pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetType(out BG_JOB_TYPE pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetProgress(out _BG_JOB_PROGRESS pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetTimes([In] IntPtr pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetState(out BG_JOB_STATE pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetError([MarshalAs(UnmanagedType.Interface)] out IBackgroundCopyError ppError);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetOwner([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetDisplayName([In, MarshalAs(UnmanagedType.LPWStr)] string Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetDisplayName([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetDescription([In, MarshalAs(UnmanagedType.LPWStr)] string Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetDescription([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
         void SetPriority([In] BG_JOB_PRIORITY Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetPriority(out BG_JOB_PRIORITY pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetNotifyFlags([In] uint Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetNotifyFlags(out uint pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetNotifyInterface([In, MarshalAs(UnmanagedType.IUnknown)] object Val);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetNotifyInterface([MarshalAs(UnmanagedType.IUnknown)] out object pVal);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetMinimumRetryDelay([In] uint Seconds);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetMinimumRetryDelay(out uint Seconds);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetNoProgressTimeout([In] uint Seconds);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetNoProgressTimeout(out uint Seconds);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetErrorCount(out uint Errors);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetProxySettings([In] BG_JOB_PROXY_USAGE ProxyUsage, [In, MarshalAs(UnmanagedType.LPWStr)] string ProxyList, [In, MarshalAs(UnmanagedType.LPWStr)] string ProxyBypassList);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetProxySettings(out BG_JOB_PROXY_USAGE pProxyUsage, [MarshalAs(UnmanagedType.LPWStr)] out string pProxyList, [MarshalAs(UnmanagedType.LPWStr)] out string pProxyBypassList);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void TakeOwnership();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetNotifyCmdLine([In, MarshalAs(UnmanagedType.LPWStr)] string Program, [In, MarshalAs(UnmanagedType.LPWStr)] string Parameters);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetNotifyCmdLine([MarshalAs(UnmanagedType.LPWStr)] out string pProgram, [MarshalAs(UnmanagedType.LPWStr)] out string pParameters);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetReplyProgress([In] IntPtr pProgress);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetReplyData(out IntPtr ppBuffer, out ulong pLength);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetReplyFileName([In, MarshalAs(UnmanagedType.LPWStr)] string ReplyFileName);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetReplyFileName([MarshalAs(UnmanagedType.LPWStr)] out string pReplyFileName);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetCredentials([In] IntPtr credentials);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void RemoveCredentials([In] BG_AUTH_TARGET Target, [In] uint Scheme);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void ReplaceRemotePrefix([In, MarshalAs(UnmanagedType.LPWStr)] string OldPrefix, [In, MarshalAs(UnmanagedType.LPWStr)] string NewPrefix);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void AddFileWithRanges([In, MarshalAs(UnmanagedType.LPWStr)] string RemoteUrl, [In, MarshalAs(UnmanagedType.LPWStr)] string LocalName, [In] uint RangeCount, [In] IntPtr Ranges);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetFileACLFlags([In] uint Flags);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetFileACLFlags(out uint Flags);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetPeerCachingFlags([In] uint Flags);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetPeerCachingFlags(out uint pFlags);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetOwnerIntegrityLevel(out uint pLevel);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetOwnerElevationState(out int pElevated);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void SetMaximumDownloadTime([In] uint Timeout);
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void GetMaximumDownloadTime(out uint pTimeout);
 
         #endregion
         [MethodImpl(MethodImplOptions.InternalCall)]
