@@ -20,12 +20,10 @@ namespace EvteTo.Hub.SfdAgent.Downloader.Adaptiva
         private const string ADAPTIVA_DOWNLOAD_URL_TYPE = "P2P";
         public int DefaultInterval { get; private set; } = 5;
         public int DefaultRetries { get; private set; } = 3;
-        private readonly CancellationTokenSource _cancellationTokenSource;
         private readonly ICacheUtility deploymentCacheUtility;
         private readonly IAdaptivaClient adaptivaClient;
         public Downloader(ICacheUtility deploymentCacheUtility, ISfdFlags sfdFlags, IAdaptivaClient adaptivaClient)
         {
-            _cancellationTokenSource = new CancellationTokenSource();
             this.deploymentCacheUtility = deploymentCacheUtility;
             this.adaptivaClient = adaptivaClient;
 
